@@ -180,7 +180,7 @@ namespace ObdeRen
         {
             double num1 = (double)(this.intValue - this.intMin) / (double)(this.intMax - this.intMin);
             int num2 = (int)(num1 * this.Width);
-            int index = (int)((double)this.ptMouse.X / (double)(this.Width + 1) * (double)this.intGraph_Height.Length);
+            int index = (int)((double)num2 / (double)(this.Width + 1) * (double)this.intGraph_Height.Length);
             if (index < 0)
                 index = 0;
             if (index >= this.intGraph_Height.Length)

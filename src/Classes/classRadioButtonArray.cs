@@ -33,7 +33,7 @@ namespace ObdeRen
                     rdbNew.AutoSize = true;
                     rdbNew.CheckedChanged += new EventHandler(this.RdbNew_CheckedChanged);
                     rdbNew.MouseLeave += new EventHandler(this.RdbNew_MouseLeave);
-                    rdbNew.MouseLeave += new EventHandler(this.RdbNew_MouseLeave);
+                    rdbNew.MouseEnter += new EventHandler(this.RdbNew_MouseEnter);
                     rdbNew.Name = "classRadioButtonArray->rdbNew[" + index.ToString() + "]";
                     this.Controls.Add((Control)rdbNew);
                     this.rdbArray[index] = rdbNew;

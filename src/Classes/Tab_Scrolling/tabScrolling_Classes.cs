@@ -110,6 +110,7 @@ namespace ObdeRen
                         Panel pnlTemp = lstPanels[z];
                         lstPanels[z] = lstPanels[k];
                         lstPanels[k] = pnlTemp;
+                        strCompare2 = strCompare1;
                     }
                 }
             }
@@ -363,6 +364,7 @@ namespace ObdeRen
                         Panel pnlTemp = lstPanels[z];
                         lstPanels[z] = lstPanels[k];
                         lstPanels[k] = pnlTemp;
+                        strCompare2 = strCompare1;
                     }
                 }
             }

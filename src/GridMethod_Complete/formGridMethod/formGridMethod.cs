@@ -93,7 +93,7 @@ namespace GridMethod
 		}
 		private bool bolCanvasSize_Changed = false;
 		private bool bolActivated = false;
-		private string strFilename = "\\GridMethod.bin";
+		private string strFilename = Path.DirectorySeparatorChar + "GridMethod.bin";
 		private formFlash frmFlash = null;
 		private System.ComponentModel.IContainer components = null;
 		public static Size szCanvas
@@ -144,6 +144,7 @@ namespace GridMethod
 		public formGridMethod()
 		{
 			InitializeComponent();
+			szForm = new Size(this.Width, this.Height);
 
 			this.Hide();
 
@@ -659,10 +660,10 @@ namespace GridMethod
 				Metric = (bool)formatter.Deserialize(file);
 				DrawRuler = (bool)formatter.Deserialize(file);
 				ToolTip_Enable = (bool)formatter.Deserialize(file);
-				picViewer.lstRegions[0].Zoom = (double)formatter.Deserialize(file);
+				picViewer.lstRegions[0].Zoom = dblZoom = (double)formatter.Deserialize(file);
 				int intX = (int)formatter.Deserialize(file);
 				int intY = (int)formatter.Deserialize(file);
-				picViewer.lstRegions[0].ptFocus = new Point(intX, intY);
+				picViewer.lstRegions[0].ptFocus = ptFocus = new Point(intX, intY);
 				byte frmState = (byte)formatter.Deserialize(file);
 				switch (frmState)
 				{
@@ -694,6 +695,7 @@ namespace GridMethod
 		}
 		private void GridMethodProject_Save(string strFilename)
 		{
+			if (_bmpSource == null) return;
 			FileStream file = new FileStream(strFilename, FileMode.Create);
 			formatter.Serialize(file, _bmpSource);
 			formatter.Serialize(file, clrBackcolor.R);
@@ -750,6 +752,7 @@ namespace GridMethod
 				_bmpAutoSized = null;
 				_bmpSource = (Bitmap)Image.FromFile(dlg.FileName);
 				picViewer.lstRegions[0].bmpSource = new Bitmap(bmpSource);
+				drawGrid();
 			}
 		}
 		private void LbtnGridColor_Click(object sender, System.EventArgs e)
@@ -798,6 +801,7 @@ namespace GridMethod
 		{
 			get
 			{
+				if (bmpSource == null) return "";
 				if (RulerMeasureFromEdge)
 				{
 					if (Metric)
@@ -880,6 +884,7 @@ namespace GridMethod
 			}
 
 			if (bolMenuVisible || e.Button != MouseButtons.Left) return;
+			if (bmpSource == null) return;
 
 			Point ptQuadrant = QuadrantMouseOver();
 			Point ptFocus = new Point(
