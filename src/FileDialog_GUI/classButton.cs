@@ -118,18 +118,18 @@ namespace FileDialog_GUI
                 if (cParentRegion == null) return _bmp;
                 switch (cParentRegion.Region)
                 {
-                    case enuRegions.ContentCurrentDirectory:
+                    case FileDialog_GUI.enuRegions.ContentCurrentDirectory:
                         if (_bmp == null)
                         {
                             classDraw_Content.enuViewStyle eViewStyle = cParentRegion.fd_Parent.cTICurrent != null ?
                                     cParentRegion.fd_Parent.cTICurrent.eViewStyle :
-                                    classDraw_Content.enuViewStyle.Large;
+                                    classDraw_Content.enuViewStyle.Large_icons;
                             Size szIcon = classDraw_Content.lstIconSizes[(int)eViewStyle];
                             Point ptText = new Point(recText.Left, recText.Top);
                             switch (eViewStyle)
                             {
-                                case classDraw_Content.enuViewStyle.Large:
-                                case classDraw_Content.enuViewStyle.Medium:
+                                case classDraw_Content.enuViewStyle.Large_icons:
+                                case classDraw_Content.enuViewStyle.Medium_icons:
                                     switch (cTI.eTreeItemType)
                                     {
                                         case classTreeItem.enuTreeItemType.directory:
@@ -212,8 +212,8 @@ namespace FileDialog_GUI
                                             break;
                                     }
                                     break;
-                                case classDraw_Content.enuViewStyle.Small:
-                                case classDraw_Content.enuViewStyle.details:
+                                case classDraw_Content.enuViewStyle.Small_icons:
+                                case classDraw_Content.enuViewStyle.List:
                                     switch (cTI.eTreeItemType)
                                     {
                                         case classTreeItem.enuTreeItemType.directory:
@@ -319,7 +319,7 @@ namespace FileDialog_GUI
                             }
                         }
                         return _bmp;
-                    case enuRegions.DirTree:
+                    case FileDialog_GUI.enuRegions.DirTree:
                         if (_bmp == null)
                         {
                             Point ptText = new Point(recText.Left, recText.Top);

@@ -213,6 +213,7 @@ namespace FileDialog_GUI
             tmrCursor.Tick      += TmrCursor_Tick;
 
             this.Size            = new Size(600, 500);
+            Filter               = strFilter;                 // the default filter, until one is set
 
             Regions_Define();
 
@@ -415,7 +416,7 @@ namespace FileDialog_GUI
         {
             int                 intIndex_Period;
             intIndex_Period  = strFileName.LastIndexOf('.');
-            if (intIndex_Period > 0)
+            if (intIndex_Period > strFileName.LastIndexOf(Path.DirectorySeparatorChar) + 1)
                   strFileName = strFileName.Substring(0, intIndex_Period);
             strFileName     += "." + FileExtension;
         }
@@ -685,7 +686,7 @@ namespace FileDialog_GUI
             {
                 case Keys.Return:
                 lstFiles.Clear();
-                lstFiles.Add(txtInput.Text);
+                lstFiles.Add(Path.Combine(CurrentDirectory, txtInput.Text));
                 confirm();
                 break;
 
@@ -1143,6 +1144,7 @@ namespace FileDialog_GUI
 
                             case enuRegions.UserInput_Confirm:
                             if (OverrideConfirmCancel) return;
+                            if (lstFiles.Count == 0) lstFiles.Add(Path.Combine(CurrentDirectory, txtInput.Text));
                             confirm();
                             break;
                             case enuRegions.UserInput_TextInput:
@@ -1771,11 +1773,6 @@ namespace FileDialog_GUI
                 try
                 {
                     DrawDirTree();
-                    Rectangle recSrc                = new Rectangle(regDirTree.ptRecVisible_Offset.X, 
-                                                                    regDirTree.ptRecVisible_Offset.Y,
-                                                                    regDirTree.recVisible     .Width,
-                                                                    regDirTree.recVisible     .Height);
-                    g.DrawImage(regDirTree.bmp, regDirTree.rec, recSrc, GraphicsUnit.Pixel);
 
                     if (bolPositionDirTree)
                     {
@@ -1792,6 +1789,11 @@ namespace FileDialog_GUI
                                         = (double)cTICurrent.btn.recArea.Top / (double)regDirTree.szBmp.Height;
                         }
                     }
+                    Rectangle recSrc                = new Rectangle(regDirTree.ptRecVisible_Offset.X, 
+                                                                    regDirTree.ptRecVisible_Offset.Y,
+                                                                    regDirTree.recVisible     .Width,
+                                                                    regDirTree.recVisible     .Height);
+                    g.DrawImage(regDirTree.bmp, new Rectangle(regDirTree.rec.Location, recSrc.Size), recSrc, GraphicsUnit.Pixel);
                     if (regDirTree.ScrollBar_V)
                     {
                         Bitmap bmp      = regDirTree.ScrollBar_V_Image;
@@ -1827,7 +1829,7 @@ namespace FileDialog_GUI
                                                             regContent.ptRecVisible_Offset.Y,
                                                             regContent.recVisible     .Width,
                                                             regContent.recVisible     .Height);
-                    g.DrawImage(regContent.bmp, regContent.rec, recSrc, GraphicsUnit.Pixel);
+                    g.DrawImage(regContent.bmp, new Rectangle(regContent.rec.Location, recSrc.Size), recSrc, GraphicsUnit.Pixel);
                     if (regContent.ScrollBar_H)
                     {
                         Bitmap bmp      = regContent.ScrollBar_H_Image;
@@ -2285,7 +2287,7 @@ namespace FileDialog_GUI
             {
                 FileDialog_GUI cDialog          = this;
                 cTICurrent                      = classTreeItem.New(ref cDialog, CurrentDirectory);
-                int index                       = CurrentDirectory.LastIndexOf('\\');
+                int index                       = CurrentDirectory.LastIndexOf(Path.DirectorySeparatorChar);
 
                 if (index >= 0)
                 {
@@ -2325,7 +2327,7 @@ namespace FileDialog_GUI
                                 = this;
             classTreeItem parentTI
                                 = classTreeItem.New(ref cDialog, strParent);
-            int index           = parentTI.strPath.LastIndexOf('\\');
+            int index           = parentTI.strPath.LastIndexOf(Path.DirectorySeparatorChar);
             if (index >= 0)
             {
                 parentTI.strName
@@ -2344,9 +2346,9 @@ namespace FileDialog_GUI
             {
                 cDirTree_Root       = parentTI;
                 cDirTree_Root.strName
-                                = cDirTree_Root.strPath;
+                                = cDirTree_Root.strPath + Path.DirectorySeparatorChar;
                 cDirTree_Root.strPath
-                                += "\\";
+                                += Path.DirectorySeparatorChar;
                 cDirTree_Root.setDirContents(ref cTI);
                 cDirTree_Root.eTreeItemType
                                 = classTreeItem.enuTreeItemType.directory;
@@ -2472,7 +2474,8 @@ namespace FileDialog_GUI
                             lstFilters[intFilterIndex-1].
                             SearchPattern.Split(charsSemiColonSeparator).ToList());
                     
-                        if(String.Compare(cTICurrent.strPath.ToUpper().Trim(), txtInput.Text.ToUpper().Trim()) != 0)
+                        if(String.Compare(cTICurrent.strPath.ToUpper().Trim(), txtInput.Text.ToUpper().Trim()) != 0
+                           && txtInput.Text != Path.GetFileName(txtInput.Tag as string))    // the name a click on a file put there does not narrow
                         {
                             if(   txtInput.Text.Trim().Length > cTICurrent.strPath.Length
                                && String.Compare(txtInput.Text.Substring(0, cTICurrent.strPath.Length).ToUpper(),
@@ -2481,7 +2484,7 @@ namespace FileDialog_GUI
                                 strFilter_PreFix_TypedInput
                                         = txtInput.Text.Substring(cTICurrent.strPath.Length);
                                 while(   strFilter_PreFix_TypedInput.Length > 0
-                                      && strFilter_PreFix_TypedInput[0]   == '\\')
+                                      && strFilter_PreFix_TypedInput[0]   == Path.DirectorySeparatorChar)
                                       strFilter_PreFix_TypedInput 
                                         = strFilter_PreFix_TypedInput.Substring(1);
                             }

@@ -91,7 +91,7 @@ namespace FileDialog_GUI
                     {
                         classTreeItem cNew = classTreeItem.New(ref fdParent, Sub_DirEntries[i]);
                         cNew.Parent = this;
-                        cNew.strName = Sub_DirEntries[i].Substring(this.strPath.Length + (Sub_DirEntries[i][this.strPath.Length] == '\\' ? 1 : 0));
+                        cNew.strName = Sub_DirEntries[i].Substring(this.strPath.Length + (Sub_DirEntries[i][this.strPath.Length] == Path.DirectorySeparatorChar ? 1 : 0));
                         cNew.intNumParents = this.intNumParents + 1;
                         cNew.eTreeItemType = enuTreeItemType.directory;
                         fdParent.TI_BinTree.Insert(ref cNew);

@@ -49,7 +49,7 @@ namespace FileDialog_GUI
         {
             if(Refreshed) return;
 
-            enuViewStyle    loc = Style;
+            enuViewStyle    loc = cRegContent.fd_Parent.cTICurrent != null ? cRegContent.fd_Parent.cTICurrent.eViewStyle : Style;
 
             Draw(loc);
         }
@@ -158,11 +158,11 @@ namespace FileDialog_GUI
                             lstButtons.Add(btn);
                             btn.cParentRegion = cRegContent;
 
-                            cSAPC.tag = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.directory:classButton.enuButtonType.file);
+                            cSAPC.tag = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File);
                             cSAPC.obj = btn;
 
                             btn.obj = cTI;
-                            btn.eButtonType = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.directory:classButton.enuButtonType.file);
+                            btn.eButtonType = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File);
 
 
                             Size    szText = TextRenderer.MeasureText(cTI.strName, cRegContent.font),                                    

@@ -27,7 +27,7 @@ namespace FileDialog_GUI
                 {
                     // User can omit file extension
                     string file = lstFiles[0];
-                    int dot = file.IndexOf('.');
+                    int dot = System.IO.Path.GetFileName(file).IndexOf('.');
                     if (dot < 0)
                         file += "." + DefaultExt;
                     return file;
