@@ -32,14 +32,6 @@ namespace GridMethod.Tests
 
         #region Driving the dialog
 
-        private static void Call(object obj, string strMethod, params object[] args)
-        {
-            Type t = obj.GetType();
-            while (t.GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) t = t.BaseType;
-            try { t.GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Invoke(obj, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
-        }
-
         private static void Pump()
         {
             for (int i = 0; i < 5; i++) Application.DoEvents();
@@ -49,7 +41,7 @@ namespace GridMethod.Tests
         private static T Shown<T>(T dlg) where T : Dialog
         {
             dlg.Show();
-            Call(dlg, "FileDialog_GUI_Activated", dlg, EventArgs.Empty);
+            Reflect.Call(dlg, "FileDialog_GUI_Activated", dlg, EventArgs.Empty);
             Pump();
             return dlg;
         }
@@ -62,7 +54,7 @@ namespace GridMethod.Tests
             tmr.Tick += delegate
             {
                 tmr.Stop();
-                try { Call(dlg, "FileDialog_GUI_Activated", dlg, EventArgs.Empty); act(); }
+                try { Reflect.Call(dlg, "FileDialog_GUI_Activated", dlg, EventArgs.Empty); act(); }
                 catch (Exception e) { exc = e; }
                 if (dlg.Visible) dlg.Close();
             };
@@ -74,7 +66,7 @@ namespace GridMethod.Tests
 
         private static void Mouse(Dialog dlg, string strEvent, Point pt, MouseButtons eButton = MouseButtons.Left, int intDelta = 0)
         {
-            Call(dlg, "FileDialog_GUI_" + strEvent, dlg, new MouseEventArgs(eButton, 1, pt.X, pt.Y, intDelta));
+            Reflect.Call(dlg, "FileDialog_GUI_" + strEvent, dlg, new MouseEventArgs(eButton, 1, pt.X, pt.Y, intDelta));
         }
 
         private static void Click(Dialog dlg, Point pt, bool bolDouble = false)
@@ -182,7 +174,7 @@ namespace GridMethod.Tests
                         strName = Buttons(dlg.regContent).OrderBy(btn => btn.recArea.Top).Last().Text;
                         Click(dlg, At(dlg.regContent, strName), strHow == "DoubleClick");
                         if (strHow == "Open") Click(dlg, Centre(dlg.regUserInput_Confirm));
-                        if (strHow == "Enter") Call(dlg, "TxtInput_KeyDown", dlg.txtInput, new KeyEventArgs(Keys.Return));
+                        if (strHow == "Enter") Reflect.Call(dlg, "TxtInput_KeyDown", dlg.txtInput, new KeyEventArgs(Keys.Return));
                     }));
                     Assert.Equal(Path.Combine(strDir, strName), dlg.FileName);
                     Assert.Equal(new[] { Path.Combine(strDir, strName) }, dlg.FileNames);
@@ -240,7 +232,7 @@ namespace GridMethod.Tests
         {
             using (OpenFileDialog_GUI dlg = Shown(new OpenFileDialog_GUI()))
             {
-                Call(dlg, "CMnu_Popup", dlg.ContextMenu, EventArgs.Empty);
+                Reflect.Call(dlg, "CMnu_Popup", dlg.ContextMenu, EventArgs.Empty);
                 List<string> lstLayouts = new List<string>();
                 foreach (MenuItem mnuStyle in dlg.ContextMenu.MenuItems[0].MenuItems)
                 {
