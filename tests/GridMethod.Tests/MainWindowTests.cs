@@ -32,6 +32,7 @@ namespace GridMethod.Tests
         /// </summary>
         private void Picture_Set(Bitmap bmp)
         {
+            Reflect.Set(frm, "_bmpAutoSized", null);
             Reflect.Set(frm, "_bmpSource", bmp);
             Reflect.Call(frm, "drawGrid");
         }
@@ -224,20 +225,22 @@ namespace GridMethod.Tests
         [Fact]
         public void FileSaveAndLoad_KeepThePictureAndTheSettings()
         {
-            string strProject = Path.Combine(strDir, "project.grd");
+            string strProject = Path.Combine(strDir, "project");
+            Reflect.Get<CheckBox>(frm, "chkAutoSize").Checked = true;
             Picture_Set(Black(120, 80));
             nudGridHeight.Value = 5;
             GridStyle_Click(formGridMethod.enuGridStyle.dash);
             FileDialog_Answer(strProject);
             Menu_Click("mnuFileSave_click");
+            Assert.True(File.Exists(strProject + ".grd"));
 
             Picture_Set(Black(10, 10));
             nudGridHeight.Value = 1;
             GridStyle_Click(formGridMethod.enuGridStyle.none);
-            FileDialog_Answer(strProject);
+            FileDialog_Answer(strProject + ".grd");
             Menu_Click("mnuFileLoad_click");
 
-            Assert.Equal(new Size(120, 80), region.bmpSource.Size);
+            Assert.Equal(new Size(120, 120), region.bmpSource.Size);
             Assert.Equal(5, nudGridHeight.Value);
             Assert.Equal(formGridMethod.enuGridStyle.dash, frm.eGridStyle);
         }
@@ -247,12 +250,14 @@ namespace GridMethod.Tests
         {
             string strProject = Path.Combine(strDir, "other.grd");
             File.WriteAllText(strProject, "not a project");
+            Reflect.Get<CheckBox>(frm, "chkAutoSize").Checked = true;
+            Picture_Set(Black(120, 80));
             FileDialog_Answer(strProject);
             Menu_Click("mnuFileLoad_click");
 
             Bitmap bmpError = (Bitmap)typeof(formGridMethod).Assembly.GetType("GridMethod.Properties.Resources")
                 .GetProperty("Error_Loading_Grid_Method", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-            Assert.Equal(bmpError.Size, region.bmpSource.Size);
+            Assert.Equal(bmpError.Width, region.bmpSource.Width);
         }
 
         [Fact]

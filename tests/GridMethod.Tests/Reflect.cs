@@ -76,22 +76,39 @@ namespace GridMethod.Tests
         }
 
         /// <summary>
-        /// answers the next file dialog, once it shows, with that file
+        /// answers the next file dialog, once it shows, with that file. Where the folder that Mono's dialog remembers
+        /// is gone, its Save or Open shows a message box instead: that is closed, the dialog goes to the first place it
+        /// lists ("Personal"), and is answered again
         /// </summary>
         public static void FileDialog_Answer(string strFile)
         {
             Timer tmr = new Timer { Interval = 500 };
+            Form frmAnswered = null;
+            bool bolFolderGone = false;
             tmr.Tick += delegate
             {
+                if (frmAnswered != null && !frmAnswered.Visible) { tmr.Stop(); return; }
                 Form frmDialog = Application.OpenForms[Application.OpenForms.Count - 1];
                 if (frmDialog.AcceptButton == null) return;
-                tmr.Stop();
+                ComboBox cmbFile = null;
                 foreach (Control c in frmDialog.Controls)
                 {
                     ComboBox cmb = c as ComboBox;
-                    if (cmb != null && cmb.DropDownStyle == ComboBoxStyle.DropDown) cmb.Text = strFile;
+                    if (cmb != null && cmb.DropDownStyle == ComboBoxStyle.DropDown) cmbFile = cmb;
+                    ListView lvw = c as ListView;
+                    if (lvw != null && bolFolderGone) lvw.Items[0].Selected = true;
                 }
-                frmDialog.AcceptButton.PerformClick();
+                if (cmbFile == null)
+                {
+                    bolFolderGone = true;
+                    frmDialog.AcceptButton.PerformClick();
+                    return;
+                }
+                cmbFile.Text = bolFolderGone ? "" : strFile;
+                bolFolderGone = false;
+                frmAnswered = frmDialog;
+                // later, so that this timer still ticks while the message box shows
+                frmDialog.BeginInvoke((MethodInvoker)frmDialog.AcceptButton.PerformClick);
             };
             tmr.Start();
         }

@@ -624,7 +624,7 @@ namespace GridMethod
 		private void mnuFileSave_click(object sender, EventArgs e)
 		{
 			SaveFileDialog dlg = new SaveFileDialog();
-			dlg.Filter = "Grid Method Projects|*grd";
+			dlg.Filter = "Grid Method Projects|*.grd";
 			dlg.DefaultExt = conExtension;
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
@@ -691,6 +691,7 @@ namespace GridMethod
 				_bmpSource = Resources.Error_Loading_Grid_Method;
 				file.Close();
 			}
+			_bmpAutoSized = null;
 			drawGrid();
 		}
 		private void GridMethodProject_Save(string strFilename)
