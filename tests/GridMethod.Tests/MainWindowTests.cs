@@ -45,6 +45,7 @@ namespace GridMethod.Tests
         private NumericUpDown nudGridWidth { get { return Reflect.Get<NumericUpDown>(frm, "nudGridWidth"); } }
         private NumericUpDown nudGridHeight { get { return Reflect.Get<NumericUpDown>(frm, "nudGridHeight"); } }
         private Label lblOutput { get { return Reflect.Get<Label>(frm, "lblOutput"); } }
+        private CheckBox chkAutoSize { get { return Reflect.Get<CheckBox>(frm, "chkAutoSize"); } }
 
         private void Menu_Click(string strHandler)
         {
@@ -193,7 +194,7 @@ namespace GridMethod.Tests
             Picture_Set(Black(200, 100));
             Reflect.Get<ObdeRen.textBox_NumericInput_Integer>(frm, "txtCanvas_Width").Value = 300;
             Reflect.Get<ObdeRen.textBox_NumericInput_Integer>(frm, "txtCanvas_Height").Value = 300;
-            Reflect.Get<CheckBox>(frm, "chkAutoSize").Checked = true;
+            chkAutoSize.Checked = true;
 
             Assert.Equal(new Size(200, 200), region.bmpSource.Size);
             Assert.True(SameColor(Reflect.Get<Label>(frm, "lbtnBackColor").BackColor, region.bmpSource.GetPixel(100, 20)));
@@ -226,7 +227,7 @@ namespace GridMethod.Tests
         public void FileSaveAndLoad_KeepThePictureAndTheSettings()
         {
             string strProject = Path.Combine(strDir, "project");
-            Reflect.Get<CheckBox>(frm, "chkAutoSize").Checked = true;
+            chkAutoSize.Checked = true;
             Picture_Set(Black(120, 80));
             nudGridHeight.Value = 5;
             GridStyle_Click(formGridMethod.enuGridStyle.dash);
@@ -250,7 +251,7 @@ namespace GridMethod.Tests
         {
             string strProject = Path.Combine(strDir, "other.grd");
             File.WriteAllText(strProject, "not a project");
-            Reflect.Get<CheckBox>(frm, "chkAutoSize").Checked = true;
+            chkAutoSize.Checked = true;
             Picture_Set(Black(120, 80));
             FileDialog_Answer(strProject);
             Menu_Click("mnuFileLoad_click");
