@@ -148,8 +148,10 @@ namespace GridMethod.Tests
             Assert.True(intLabels > 0);
             Assert.Equal(0, GridColored(region.bmpSource));
 
-            Menu_Click("event_DrawQuadrantInfo_click");
+            // the ruler alone
             Menu_Click("mnuToggleDrawRuler_click");
+            Assert.True(GridColored(region.bmpSource) > 0);
+            Menu_Click("event_DrawQuadrantInfo_click");
             Assert.True(GridColored(region.bmpSource) > intLabels);
         }
 

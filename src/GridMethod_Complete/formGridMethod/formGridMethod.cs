@@ -1017,7 +1017,7 @@ namespace GridMethod
 		}
 		private void drawRuler(ref Graphics g)
 		{
-			if (this.bmpSource == null || !QuadrantInfo_IsDrawn) return;
+			if (this.bmpSource == null || !DrawRuler) return;
 			Pen pen = new Pen(lbtnGridColor.BackColor, 1.0f);
 			int intTick_Width = 5;
 			int intTic_Height = 15;
