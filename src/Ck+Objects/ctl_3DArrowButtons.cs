@@ -103,7 +103,11 @@ namespace ObdeRen
 
                         Image = bmp;
                     }
-                    else Image = bmpDull;
+                    else
+                    {
+                        _eHighLight = enuDirections._numDir;
+                        Image = bmpDull;
+                    }
 
 
                 }
@@ -507,6 +511,7 @@ namespace ObdeRen
 
         private void PicDirectionButtons_MouseLeave(object sender, EventArgs e)
         {
+            _eHighLight = enuDirections._numDir;
             Image = bmpDull;
         }
 

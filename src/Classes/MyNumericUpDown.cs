@@ -6,8 +6,9 @@ namespace ObdeRen
     {
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            MouseEventArgs e2 = new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta / SystemInformation.MouseWheelScrollLines);
+            HandledMouseEventArgs e2 = new HandledMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta / SystemInformation.MouseWheelScrollLines);
             base.OnMouseWheel(e2);
+            if (e is HandledMouseEventArgs) ((HandledMouseEventArgs)e).Handled = e2.Handled;
         }
     }
 }

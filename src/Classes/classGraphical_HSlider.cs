@@ -440,7 +440,7 @@ namespace ObdeRen
 
         private void evaluateNewBackground()
         {
-            if (this.bmpBackground == null)
+            if (this.bmpBackground_Graph == null)
                 return;
             this.intGraph_Height = new int[this.bmpBackground_Graph.Width];
             Color pixel = this.bmpBackground_Graph.GetPixel(0, 0);
@@ -467,6 +467,8 @@ namespace ObdeRen
 
         private void Draw()
         {
+            if (this.bmpSlider == null || this.bmpBackground == null)
+                return;
             this.bmpCurrent = new Bitmap(this.Size.Width, this.Size.Height);
             Bitmap bmp = new Bitmap(this.bmpSlider[this.intSlider_BitmapIndex].Width, this.bmpSlider[this.intSlider_BitmapIndex].Height);
             using (Graphics graphics = Graphics.FromImage((System.Drawing.Image)bmp))

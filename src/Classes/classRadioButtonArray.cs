@@ -77,7 +77,9 @@ namespace ObdeRen
 
         private void RdbNew_MouseLeave(object sender, EventArgs e)
         {
+            Cursor crsButton = this.Cursor;
             this.Cursor = Cursors.Arrow;
+            if (crsButton != Cursors.Arrow) crsButton.Dispose();
         }
 
         private void RdbNew_MouseEnter(object sender, EventArgs e)
@@ -91,6 +93,7 @@ namespace ObdeRen
         {
             Bitmap bmp = new Bitmap((System.Drawing.Image)classRadioButtonArray.bmpArray[intButton], classRadioButtonArray.bmpArray[intButton].Width, classRadioButtonArray.bmpArray[intButton].Height);
             IntPtr hicon = bmp.GetHicon();
+            bmp.Dispose();
             return new Cursor(hicon);
         }
 

@@ -107,6 +107,7 @@ namespace GridMethod.Tests
                 int intHeadingTop = pnl.Top + pnl.Heading.Top;
                 pnl.Collapse();
                 Assert.Equal(intHeadingTop, pnl.Top);
+                Assert.Equal(new Point(40, 30), pnl.cInitSettings.ptLocation);
                 pnl.Expand();
                 Assert.Equal(new Rectangle(40, 30, 200, 150), pnl.Bounds);
             }
@@ -124,8 +125,9 @@ namespace GridMethod.Tests
             }
             classGraphical_HSlider sld = new classGraphical_HSlider();
             sld.Size = new Size(100, 50);
-            sld.bmpBackground = new Bitmap(100, 50);
+            sld.text = "speed";
             sld.bmpBackground_Graph = bmpGraph;
+            sld.bmpBackground = new Bitmap(100, 50);
             sld.bmpSlider = new Bitmap[] { new Bitmap(8, 8), new Bitmap(8, 8) };
 
             sld.Value = 80;
@@ -155,6 +157,26 @@ namespace GridMethod.Tests
         }
 
         [Fact]
+        public void DirectionButtons_GiveTheAllowedArrowUnderTheMouse_AndNoneOnceItLeaves()
+        {
+            picDirectionButtons pic = new picDirectionButtons { Size = new Size(90, 90), AllowCornerDirections = false };
+            Action<int, int> Move = (intX, intY) => Reflect.Call(pic, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, intX, intY, 0));
+
+            Move(80, 45);
+            Assert.Equal(picDirectionButtons.enuDirections.East, pic.eDirection);
+            Move(80, 5);
+            Assert.Equal(picDirectionButtons.enuDirections._numDir, pic.eDirection);
+            Move(80, 45);
+            Assert.Equal(picDirectionButtons.enuDirections.East, pic.eDirection);
+            Reflect.Call(pic, "OnMouseLeave", EventArgs.Empty);
+            Assert.Equal(picDirectionButtons.enuDirections._numDir, pic.eDirection);
+            Image imgLeft = pic.Image;
+            Move(80, 45);
+            Assert.Equal(picDirectionButtons.enuDirections.East, pic.eDirection);
+            Assert.NotSame(imgLeft, pic.Image);
+        }
+
+        [Fact]
         public void ScrollingPanels_LineUpTheirPanels_InOrderOrAlphabetically()
         {
             panelScrolling_Horizontal pnlH = new panelScrolling_Horizontal();
@@ -168,6 +190,9 @@ namespace GridMethod.Tests
             pnlH.Alphabetize = true;
             Assert.Equal("abc", string.Concat(pnlH.lstPanels.ConvertAll(p => p.Name)));
             Assert.Equal(80, pnlH.lstPanels[1].Left);
+            // resized with the content still wider: the scroll bar's step follows the new width
+            pnlH.Size = new Size(120, 60);
+            Assert.Equal(100 * 120 / 240 + 1, pnlH.Hsb.LargeChange);
 
             panelScrolling_Vertical pnlV = new panelScrolling_Vertical();
             pnlV.Alphabetize = true;
@@ -179,6 +204,17 @@ namespace GridMethod.Tests
             pnlV.Size = new Size(100, 40);
             Assert.Equal("ab", string.Concat(pnlV.lstPanels.ConvertAll(p => p.Name)));
             Assert.Equal(30, pnlV.lstPanels[1].Top);
+            pnlV.Size = new Size(120, 40);
+            Assert.Equal(120 - pnlV.vsb.Width, pnlV.pnl.Width);
+
+            pnlV = new panelScrolling_Vertical();
+            foreach (string strName in new[] { "b", "a" })
+            {
+                Panel pnl = new Panel { Name = strName, Height = 30 };
+                pnlV.AddPanel(ref pnl);
+                Assert.Equal(pnlV.Width - pnlV.vsb.Width, pnl.Width);
+            }
+            Assert.Equal(new[] { 0, 30 }, pnlV.lstPanels.ConvertAll(p => p.Top).ToArray());
         }
     }
 }

@@ -262,7 +262,7 @@ namespace ObdeRen
         {
             this.pnl.Height = this.Height;
             PositionPanels();
-            ScrollPanel();
+            ScrollPanel(true);
         }
     }
     public class panelScrolling_Vertical : Panel
@@ -324,6 +324,7 @@ namespace ObdeRen
             {
                 lstPanels.Add(pnlNew);
                 pnl.Controls.Add(pnlNew);
+                PositionPanels();
             }
         }
         public void AddPanel(ref Panel pnlNew, ref Panel pnlPanelPreceding)
@@ -339,6 +340,7 @@ namespace ObdeRen
             }
             lstPanels = lstTempPanels;
             pnlNew.Visible = true;
+            PositionPanels();
         }
 
         void AlphabeticizePanels()
@@ -515,7 +517,7 @@ namespace ObdeRen
         {
             this.pnl.Width = this.Width;
             PositionPanels();
-            ScrollPanel();
+            ScrollPanel(true);
         }
     }
     public class classHScroll_Label_Combo : Panel

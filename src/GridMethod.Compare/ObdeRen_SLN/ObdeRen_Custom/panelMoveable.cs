@@ -72,7 +72,7 @@ namespace ObdeRen {
 
         public void Collapse() {
             bolCollapsed = true;
-            if (eExpansionDirection == enuExpansionDirection.Up) Top = Bottom - Heading.Height;
+            if (eExpansionDirection == enuExpansionDirection.Up) Bounds = new Rectangle(Left, Bottom - Heading.Height, Width, Heading.Height);
             Height = Heading.Height;
             cInitSettings.bolCollapsed = true;
             cInitSettings.Save();
