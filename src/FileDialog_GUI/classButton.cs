@@ -199,6 +199,7 @@ namespace FileDialog_GUI
                                                                     cParentRegion.brForeground,
                                                                     ptText);
                                                             }
+                                                            bmpFile.Dispose();
                                                             bmpFile = null;
                                                             // name
                                                             g.DrawString(cTI.strName,
@@ -243,12 +244,12 @@ namespace FileDialog_GUI
                                                 using (Graphics g = Graphics.FromImage(_bmp))
                                                 {
                                                     g.FillRectangle(cParentRegion.brBackground, new RectangleF(0, 0, recArea.Width, recArea.Height));
-                                                    if (strValidImageFileExtensions.Contains(strExtension))
+                                                    if (strExtension.Length > 0 && strValidImageFileExtensions.Contains(strExtension + "."))
                                                     {
-                                                        byte[] ImageData = System.IO.File.ReadAllBytes(cTI.strPath);
-                                                        using (var stream = new System.IO.MemoryStream(ImageData))
-                                                        {
-                                                            try {
+                                                        try {
+                                                            byte[] ImageData = System.IO.File.ReadAllBytes(cTI.strPath);
+                                                            using (var stream = new System.IO.MemoryStream(ImageData))
+                                                            {
                                                                 bmpFile = (Bitmap)Bitmap.FromStream(stream);
                                                                 double dblAspect = (double)bmpFile.Height/ (double)bmpFile.Width;
                                                                 if (dblAspect > 1)
@@ -272,8 +273,9 @@ namespace FileDialog_GUI
                                                                         ptText);
                                                                 }
                                                             }
-                                                            catch (Exception) { }
                                                         }
+                                                        catch (Exception) { }
+                                                        if (bmpFile != null) bmpFile.Dispose();
                                                         bmpFile = null;
                                                     }
                                                     else
@@ -304,6 +306,7 @@ namespace FileDialog_GUI
                                                                     cParentRegion.brForeground,
                                                                     ptText);
                                                             }
+                                                            bmpFile.Dispose();
                                                             bmpFile = null;
                                                             g.DrawString(cTI.strName,
                                                                 cParentRegion.font,

@@ -149,12 +149,23 @@ namespace GridMethod.Tests
                 Click(dlg, At(dlg.regContent, "sub"), true);
                 Assert.Equal(strSub, dlg.CurrentDirectory);
 
+                Bitmap bmpShown = dlg.bmpScreen;
                 Click(dlg, At(dlg.regContent, "e.txt"));
                 Assert.Equal("e.txt", dlg.UserInput_Text);
+                // the screen drawn before is let go once the new one shows
+                Assert.Throws<ArgumentException>(() => bmpShown.Width);
+                dlg.UserInput_Text = "other.txt";
+                Assert.Equal(new[] { "other.txt" }, dlg.FileNames);
+                dlg.UserInput_Text = "e.txt";
                 Click(dlg, Centre(dlg.regUserInput_TextInput));
                 Rectangle recChar = dlg.regUserInput_TextInput.cSweepAndPrune.lstElements[2].rec;
                 Click(dlg, new Point(dlg.regUserInput_TextInput.rec.Left + recChar.Left + 1, dlg.regUserInput_TextInput.rec.Top + recChar.Top + 1));
                 Assert.Equal(2, dlg.txtInput.SelectionStart);
+                // each blink of the caret draws the input anew and lets its bitmap before go
+                Bitmap bmpInput = dlg.regUserInput_TextInput.bmp;
+                Reflect.Call(dlg, "TmrCursor_Tick", dlg, EventArgs.Empty);
+                Reflect.Call(dlg, "TmrCursor_Tick", dlg, EventArgs.Empty);
+                Assert.Throws<ArgumentException>(() => bmpInput.Width);
 
                 dlg.UserInput_Text = strSub + Path.DirectorySeparatorChar + "d";
                 Assert.Equal(new[] { "d.png" }, Names(dlg.regContent));
@@ -205,6 +216,8 @@ namespace GridMethod.Tests
             {
                 Assert.Equal(DialogResult.OK, Modal(dlg, delegate
                 {
+                    // a name typed over the one a click put there
+                    Click(dlg, At(dlg.regContent, "c.txt"));
                     dlg.UserInput_Text = "drawing";
                     Click(dlg, Centre(dlg.regUserInput_Confirm));
                 }));
@@ -230,18 +243,24 @@ namespace GridMethod.Tests
         [Fact]
         public void ViewMenu_SwitchesListSmallMediumAndLargeIcons()
         {
+            File.WriteAllText(Path.Combine(strDir, "README"), "x");
             using (OpenFileDialog_GUI dlg = Shown(new OpenFileDialog_GUI()))
             {
                 Reflect.Call(dlg, "CMnu_Popup", dlg.ContextMenu, EventArgs.Empty);
                 List<string> lstLayouts = new List<string>();
-                foreach (MenuItem mnuStyle in dlg.ContextMenu.MenuItems[0].MenuItems)
-                {
-                    mnuStyle.PerformClick();
-                    Pump();
-                    classButton btn = Buttons(dlg.regContent).First(b => b.Text == "a.png");
-                    lstLayouts.Add(dlg.cTICurrent.eViewStyle + (btn.recText.Y > 0 ? " under " + btn.recText.Y : " beside " + btn.recText.X));
-                }
-                Assert.Equal(new[] { "Large_icons under 50", "Medium_icons under 16", "Small_icons beside 16", "List beside 16" }, lstLayouts);
+                // a picture that another program holds while the small icons are drawn
+                using (new FileStream(Path.Combine(strDir, "a.png"), FileMode.Open, FileAccess.Read, FileShare.None))
+                    foreach (MenuItem mnuStyle in dlg.ContextMenu.MenuItems[0].MenuItems.Cast<MenuItem>().Concat(new[] { dlg.ContextMenu.MenuItems[0].MenuItems[0] }))
+                    {
+                        mnuStyle.PerformClick();
+                        Pump();
+                        classButton btn = Buttons(dlg.regContent).First(b => b.Text == "a.png");
+                        lstLayouts.Add(dlg.cTICurrent.eViewStyle + (btn.recText.Y > 0 ? " under " + btn.recText.Y : " beside " + btn.recText.X));
+                        // a file without an extension shows its name
+                        Bitmap bmpReadme = Buttons(dlg.regContent).First(b => b.Text == "README").bmp;
+                        Assert.Contains(Enumerable.Range(0, bmpReadme.Width * bmpReadme.Height), i => bmpReadme.GetPixel(i % bmpReadme.Width, i / bmpReadme.Width).ToArgb() != dlg.regContent.ColorBackground.ToArgb());
+                    }
+                Assert.Equal(new[] { "Large_icons under 50", "Medium_icons under 16", "Small_icons beside 16", "List beside 16", "Large_icons under 50" }, lstLayouts);
             }
         }
 
@@ -254,6 +273,10 @@ namespace GridMethod.Tests
                 classRegion reg = dlg.regContent;
                 classScrollBar cBar = reg.cScrollBarH;
                 Assert.True(reg.ScrollBar_H);
+                // the columns side by side, as wide as their widest name, and the bitmap ends with the last one
+                List<Rectangle> lstAreas = Buttons(reg).Select(btn => btn.recArea).ToList();
+                Assert.DoesNotContain(lstAreas, rec => lstAreas.Any(rec2 => rec2 != rec && rec2.IntersectsWith(rec)));
+                Assert.Equal(lstAreas.Max(rec => rec.Right) + 3, reg.szBmp.Width);
                 Point ptLeft = new Point(reg.rec.Left + 20, reg.rec.Top + 20);
                 string strShown = Buttons(reg).First(btn => btn.recArea.Contains(ptLeft.X - reg.rec.Left, ptLeft.Y - reg.rec.Top)).Text;
 

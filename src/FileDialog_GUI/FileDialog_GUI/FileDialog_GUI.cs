@@ -88,7 +88,20 @@ namespace FileDialog_GUI
         public List<string>      lstFiles                = new List<string>();
 
         private static BinaryFormatter
-                                 formatter              = new BinaryFormatter();
+                                 formatter              = new BinaryFormatter() { Binder = new LayoutFileBinder() };
+
+        // a layout holds numbers, flags, names and the background picture, and nothing else
+        private sealed class LayoutFileBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName == typeof(Bitmap).FullName) return typeof(Bitmap);
+                if (typeName == typeof(int).FullName) return typeof(int);
+                if (typeName == typeof(float).FullName) return typeof(float);
+                if (typeName == typeof(bool).FullName) return typeof(bool);
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in layout file: " + typeName);
+            }
+        }
 
         public enum enuRegions
         {
@@ -1144,7 +1157,11 @@ namespace FileDialog_GUI
 
                             case enuRegions.UserInput_Confirm:
                             if (OverrideConfirmCancel) return;
-                            if (lstFiles.Count == 0) lstFiles.Add(Path.Combine(CurrentDirectory, txtInput.Text));
+                            if (lstFiles.Count == 0 || (lstFiles.Count == 1 && txtInput.Text != Path.GetFileName(lstFiles[0])))
+                            {
+                                lstFiles.Clear();
+                                lstFiles.Add(Path.Combine(CurrentDirectory, txtInput.Text));
+                            }
                             confirm();
                             break;
                             case enuRegions.UserInput_TextInput:
@@ -1466,7 +1483,7 @@ namespace FileDialog_GUI
                  if (lstFiles.Count < 2)
                  {
                      lstFiles.Clear();
-                     lstFiles.Add(txtInput.Tag != null ? (string)txtInput.Tag : txtInput.Text);
+                     lstFiles.Add(txtInput.Tag != null && txtInput.Text == Path.GetFileName((string)txtInput.Tag) ? (string)txtInput.Tag : txtInput.Text);
                  }
                 string[] strFileNames = lstFiles.ToArray();
                 return strFileNames;
@@ -1732,6 +1749,7 @@ namespace FileDialog_GUI
 
             bolDrawScreen_Ignore = true;
 
+            Bitmap bmpScreen_Previous           = _bmpScreen;
             try
             {
                 _bmpScreen                      = new Bitmap(Width, Height);
@@ -1952,6 +1970,7 @@ namespace FileDialog_GUI
             _bmpScreen.MakeTransparent(clrTransparent);
             byte bytOpacity                     = (byte)((int)(Opacity*255)%256);
             SetBitmap(_bmpScreen, bytOpacity);
+            if (bmpScreen_Previous != null && bmpScreen_Previous != _bmpScreen) bmpScreen_Previous.Dispose();
 
             bolDrawScreen_Ignore = false;
         }
@@ -2004,6 +2023,7 @@ namespace FileDialog_GUI
                 if (sz.Height < regUserInput_TextInput.rec.Height)
                     sz.Height = regUserInput_TextInput.rec.Height;
 
+                if (regUserInput_TextInput.bmp != null) regUserInput_TextInput.bmp.Dispose();
                 regUserInput_TextInput.bmp          = new Bitmap(sz.Width, sz.Height);
                 using (Graphics g                   = Graphics.FromImage(regUserInput_TextInput.bmp))
                 {

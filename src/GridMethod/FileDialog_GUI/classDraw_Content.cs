@@ -203,8 +203,9 @@ namespace FileDialog_GUI
                             }
 
 
-                            if ((lstButtons.Count > 0) && (index % lines_max == 0))/*New column*/                            
+                            if (lstButtons.Count > lines_max)/*New column*/                            
                             {                                
+                                lstButtons.Remove(btn);
                                 var temp = from button in lstButtons orderby button.recArea.Width descending select button;
                                 lstButtons = temp.ToList();
 
@@ -218,6 +219,7 @@ namespace FileDialog_GUI
                                 bmp_Width += lstButtons[0].recArea.Width + space;
                                 column_width = 0;
                                 lstButtons.Clear();
+                                lstButtons.Add(btn);
                             }
     
                             cSAPC.obj = btn;
