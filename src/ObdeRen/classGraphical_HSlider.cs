@@ -9,8 +9,8 @@ namespace ObdeRen
         private Size szValue;
         private Size szText;
         private string strText;
-        private Bitmap bmpCurrent = (Bitmap)null;
-        private int[] intGraph_Height = (int[])null;
+        private Bitmap bmpCurrent = null;
+        private int[] intGraph_Height = null;
         private double dblAspectRatio = 1.0;
         private bool bolMouseDown = false;
         private Point ptMouse = new Point();
@@ -24,12 +24,12 @@ namespace ObdeRen
         private Point _ptSlider_Screen = new Point();
         private bool bolAutoSetGraphColor = true;
         private Color clrGraph = Color.White;
-        private Bitmap _bmpForeground = (Bitmap)null;
-        private Bitmap _bmpBackground = (Bitmap)null;
-        private Bitmap _bmpBackground_Graph = (Bitmap)null;
+        private Bitmap _bmpForeground = null;
+        private Bitmap _bmpBackground = null;
+        private Bitmap _bmpBackground_Graph = null;
         private bool bolAutoCycleSliderImage = true;
         private int intSlider_BitmapIndex = 0;
-        private Bitmap[] _bmpSlider = (Bitmap[])null;
+        private Bitmap[] _bmpSlider = null;
         private Point _ptDraw_Value = new Point();
         private Point _ptDraw_Text = new Point();
         private Brush br = Brushes.Black;
@@ -48,9 +48,9 @@ namespace ObdeRen
             if (!this.bolMouseDown)
                 return;
             this.ptMouse.X = e.X;
-            double num1 = (double)this.ptMouse.X / (double)this.Width;
-            double num2 = (double)(this.Max - this.Min);
-            this.Value = (int)((double)this.Min + num1 * num2);
+            double dblFraction = (double)this.ptMouse.X / (double)this.Width;
+            double dblRange = (double)(this.Max - this.Min);
+            this.Value = (int)((double)this.Min + dblFraction * dblRange);
         }
 
         private void ClassGraphical_HSlider_MouseUp(object sender, MouseEventArgs e)
@@ -100,9 +100,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this.bolDisplayValue != value;
+                bool bolChanged = this.bolDisplayValue != value;
                 this.bolDisplayValue = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -124,9 +124,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this.bolDisplayText != value;
+                bool bolChanged = this.bolDisplayText != value;
                 this.bolDisplayText = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -162,10 +162,10 @@ namespace ObdeRen
             {
                 if (value < this.Min || value > this.Max)
                     return;
-                bool flag = this._intValue != value;
+                bool bolChanged = this._intValue != value;
                 int intDifference = value - this._intValue;
                 this._intValue = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Slider_Refresh(intDifference);
             }
@@ -178,14 +178,14 @@ namespace ObdeRen
 
         private void Slider_Refresh(int intDifference)
         {
-            double num1 = (double)(this.intValue - this.intMin) / (double)(this.intMax - this.intMin);
-            int num2 = (int)(num1 * this.Width);
-            int index = (int)((double)num2 / (double)(this.Width + 1) * (double)this.intGraph_Height.Length);
+            double dblFraction = (double)(this.intValue - this.intMin) / (double)(this.intMax - this.intMin);
+            int intSlider_X = (int)(dblFraction * this.Width);
+            int index = (int)((double)intSlider_X / (double)(this.Width + 1) * (double)this.intGraph_Height.Length);
             if (index < 0)
                 index = 0;
             if (index >= this.intGraph_Height.Length)
                 index = this.intGraph_Height.Length - 1;
-            this._ptSlider_Screen = new Point(num2, (int)((double)this.intGraph_Height[index] * (double)this.Height / this.bmpBackground.Height));
+            this._ptSlider_Screen = new Point(intSlider_X, (int)((double)this.intGraph_Height[index] * (double)this.Height / this.bmpBackground.Height));
             if (this.bolAutoCycleSliderImage)
             {
                 if (intDifference > 0)
@@ -212,9 +212,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = string.Compare(value, this.strText) != 0;
+                bool bolChanged = string.Compare(value, this.strText) != 0;
                 this.strText = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -262,9 +262,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = value && value != this.bolAutoSetGraphColor;
+                bool bolSwitchedOn = value && value != this.bolAutoSetGraphColor;
                 this.bolAutoSetGraphColor = value;
-                if (!flag)
+                if (!bolSwitchedOn)
                     return;
                 this.evaluateNewBackground();
             }
@@ -278,9 +278,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this.clrGraph != value;
+                bool bolChanged = this.clrGraph != value;
                 this.clrGraph = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.evaluateNewBackground();
             }
@@ -309,7 +309,7 @@ namespace ObdeRen
             set
             {
                 this._bmpBackground = value;
-                this.Image = (System.Drawing.Image)this._bmpBackground;
+                this.Image = this._bmpBackground;
                 this.SizeMode = PictureBoxSizeMode.StretchImage;
             }
         }
@@ -349,9 +349,9 @@ namespace ObdeRen
             {
                 if (value < 0 || value >= this.bmpSlider.Length)
                     return;
-                bool flag = value != this.intSlider_BitmapIndex;
+                bool bolChanged = value != this.intSlider_BitmapIndex;
                 this.intSlider_BitmapIndex = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -382,9 +382,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this._ptDraw_Value.X != value.X || this._ptDraw_Value.Y != value.Y;
+                bool bolChanged = this._ptDraw_Value.X != value.X || this._ptDraw_Value.Y != value.Y;
                 this._ptDraw_Value = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -398,9 +398,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this._ptDraw_Text.X != value.X || this._ptDraw_Text.Y != value.Y;
+                bool bolChanged = this._ptDraw_Text.X != value.X || this._ptDraw_Text.Y != value.Y;
                 this._ptDraw_Text = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -414,9 +414,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this.br != value;
+                bool bolChanged = this.br != value;
                 this.br = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -430,9 +430,9 @@ namespace ObdeRen
             }
             set
             {
-                bool flag = this.fnt != value;
+                bool bolChanged = this.fnt != value;
                 this.fnt = value;
-                if (!flag)
+                if (!bolChanged)
                     return;
                 this.Draw();
             }
@@ -443,11 +443,11 @@ namespace ObdeRen
             if (this.bmpBackground_Graph == null)
                 return;
             this.intGraph_Height = new int[this.bmpBackground_Graph.Width];
-            Color pixel = this.bmpBackground_Graph.GetPixel(0, 0);
+            Color clrGraphLine = this.bmpBackground_Graph.GetPixel(0, 0);
             for (int x = 1; x < this.bmpBackground_Graph.Width; ++x)
             {
                 int y;
-                for (y = 0; y < this.bmpBackground_Graph.Height && this.bmpBackground_Graph.GetPixel(x, y) != pixel; ++y)
+                for (y = 0; y < this.bmpBackground_Graph.Height && this.bmpBackground_Graph.GetPixel(x, y) != clrGraphLine; ++y)
                     ;
                 this.intGraph_Height[x] = y;
             }
@@ -471,43 +471,43 @@ namespace ObdeRen
                 return;
             this.bmpCurrent = new Bitmap(this.Size.Width, this.Size.Height);
             Bitmap bmp = new Bitmap(this.bmpSlider[this.intSlider_BitmapIndex].Width, this.bmpSlider[this.intSlider_BitmapIndex].Height);
-            using (Graphics graphics = Graphics.FromImage((System.Drawing.Image)bmp))
+            using (Graphics graphics = Graphics.FromImage(bmp))
             {
                 Rectangle recSource = new Rectangle(new Point(0, 0), this.bmpSlider[this.intSlider_BitmapIndex].Size);
                 Rectangle recDest = new Rectangle(new Point(0, 0), bmp.Size);
-                graphics.DrawImage((System.Drawing.Image)this.bmpSlider[this.intSlider_BitmapIndex], recDest, recSource, GraphicsUnit.Pixel);
+                graphics.DrawImage(this.bmpSlider[this.intSlider_BitmapIndex], recDest, recSource, GraphicsUnit.Pixel);
             }
-            using (Graphics graphics = Graphics.FromImage((System.Drawing.Image)this.bmpCurrent))
+            using (Graphics graphics = Graphics.FromImage(this.bmpCurrent))
             {
-                Rectangle rectangle1 = new Rectangle(new Point(0, 0), this.bmpBackground.Size);
+                Rectangle recSource = new Rectangle(new Point(0, 0), this.bmpBackground.Size);
                 Rectangle recDest = new Rectangle(new Point(0, 0), this.Size);
-                graphics.DrawImage((System.Drawing.Image)this.bmpBackground, recDest, rectangle1, GraphicsUnit.Pixel);
-                double num1 = (double)(recDest.Width + recDest.Height) / (double)(rectangle1.Width + rectangle1.Height);
-                double num3 = (this.dblSlider_Scale_Right + (this.dblSlider_Scale_Left - this.dblSlider_Scale_Right) * ((double)(recDest.Width - this.ptSlider_Screen.X) / (double)recDest.Width)) * num1;
-                rectangle1 = new Rectangle(new Point(0, 0), this.bmpSlider[this.intSlider_BitmapIndex].Size);
-                Size size = new Size((int)((double)this.bmpSlider[this.intSlider_BitmapIndex].Width * num3), (int)((double)this.bmpSlider[this.intSlider_BitmapIndex].Height * num3));
-                Point point = new Point(this.ptSlider_Screen.X - size.Width / 2, this.ptSlider_Screen.Y - (int)((double)size.Height * 0.8));
-                recDest = new Rectangle(point, size);
-                graphics.DrawImage((System.Drawing.Image)bmp, recDest, rectangle1, GraphicsUnit.Pixel);
+                graphics.DrawImage(this.bmpBackground, recDest, recSource, GraphicsUnit.Pixel);
+                double dblDisplayScale = (double)(recDest.Width + recDest.Height) / (double)(recSource.Width + recSource.Height);
+                double dblSliderScale = (this.dblSlider_Scale_Right + (this.dblSlider_Scale_Left - this.dblSlider_Scale_Right) * ((double)(recDest.Width - this.ptSlider_Screen.X) / (double)recDest.Width)) * dblDisplayScale;
+                recSource = new Rectangle(new Point(0, 0), this.bmpSlider[this.intSlider_BitmapIndex].Size);
+                Size szSlider = new Size((int)((double)this.bmpSlider[this.intSlider_BitmapIndex].Width * dblSliderScale), (int)((double)this.bmpSlider[this.intSlider_BitmapIndex].Height * dblSliderScale));
+                Point ptSlider = new Point(this.ptSlider_Screen.X - szSlider.Width / 2, this.ptSlider_Screen.Y - (int)((double)szSlider.Height * 0.8));
+                recDest = new Rectangle(ptSlider, szSlider);
+                graphics.DrawImage(bmp, recDest, recSource, GraphicsUnit.Pixel);
                 if (this.bmpForeground != null)
                 {
-                    rectangle1 = new Rectangle(new Point(0, 0), this.bmpForeground.Size);
+                    recSource = new Rectangle(new Point(0, 0), this.bmpForeground.Size);
                     recDest = new Rectangle(new Point(0, 0), this.Size);
-                    graphics.DrawImage((System.Drawing.Image)this.bmpForeground, recDest, rectangle1, GraphicsUnit.Pixel);
+                    graphics.DrawImage(this.bmpForeground, recDest, recSource, GraphicsUnit.Pixel);
                 }
                 if (this.DisplayText && this.strText != null && this.strText.Length > 0)
                 {
                     this.szText = TextRenderer.MeasureText(this.strText, this.fnt);
-                    graphics.DrawString(this.strText, this.fnt, this.br, (PointF)this.ptDraw_Text);
+                    graphics.DrawString(this.strText, this.fnt, this.br, this.ptDraw_Text);
                 }
                 if (this.DisplayValue)
                 {
-                    string s = this.Value.ToString();
-                    this.szValue = TextRenderer.MeasureText(s, this.fnt);
-                    graphics.DrawString(s, this.fnt, this.br, (PointF)this.ptDraw_Value);
+                    string strValue = this.Value.ToString();
+                    this.szValue = TextRenderer.MeasureText(strValue, this.fnt);
+                    graphics.DrawString(strValue, this.fnt, this.br, this.ptDraw_Value);
                 }
             }
-            this.Image = (System.Drawing.Image)this.bmpCurrent;
+            this.Image = this.bmpCurrent;
             this.Refresh();
         }
     }

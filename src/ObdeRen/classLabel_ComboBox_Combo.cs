@@ -150,8 +150,8 @@ namespace ObdeRen
         public classLabel_ComboBox_Combo()
         {
             this.lbl.AutoSize = true;
-            this.Controls.Add((Control)this.cmb);
-            this.Controls.Add((Control)this.lbl);
+            this.Controls.Add(this.cmb);
+            this.Controls.Add(this.lbl);
             this.SizeChanged += new EventHandler(this.classLabel_Textbox_Combo_SizeChanged);
             this.lbl.SizeChanged += new EventHandler(this.Lbl_SizeChanged);
         }

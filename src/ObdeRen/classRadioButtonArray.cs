@@ -11,10 +11,10 @@ namespace ObdeRen
         private int intSelected;
         public int intMyID = classRadioButtonArray.intCounter++;
         public Label lblName = new Label();
-        public RadioButton[] rdbArray = (RadioButton[])null;
-        public Font[] fnt = (Font[])null;
-        private Color[] foreColors_ = (Color[])null;
-        private Color[] backColors_ = (Color[])null;
+        public RadioButton[] rdbArray = null;
+        public Font[] fnt = null;
+        private Color[] foreColors_ = null;
+        private Color[] backColors_ = null;
 
         public classRadioButtonArray(string strName, int intNumberButtons)
         {
@@ -35,12 +35,12 @@ namespace ObdeRen
                     rdbNew.MouseLeave += new EventHandler(this.RdbNew_MouseLeave);
                     rdbNew.MouseEnter += new EventHandler(this.RdbNew_MouseEnter);
                     rdbNew.Name = "classRadioButtonArray->rdbNew[" + index.ToString() + "]";
-                    this.Controls.Add((Control)rdbNew);
+                    this.Controls.Add(rdbNew);
                     this.rdbArray[index] = rdbNew;
                 }
                 this.Selected = 0;
                 this.lblName.Name = "classRadioButtonArray->lblName";
-                this.Controls.Add((Control)this.lblName);
+                this.Controls.Add(this.lblName);
                 this.lblName.Text = strName;
                 this.lblName.AutoSize = true;
                 this.lblName.Click += new EventHandler(this.LblName_Click);
@@ -52,8 +52,7 @@ namespace ObdeRen
 
         private void LblName_Click(object sender, EventArgs e)
         {
-            int num = (this.Selected + 1) % this.rdbArray.Length;
-            this.Selected = num;
+            this.Selected = (this.Selected + 1) % this.rdbArray.Length;
         }
 
         private void RdbNew_CheckedChanged(object sender, EventArgs e)
@@ -91,7 +90,7 @@ namespace ObdeRen
 
         public Cursor getCursor(int intButton)
         {
-            Bitmap bmp = new Bitmap((System.Drawing.Image)classRadioButtonArray.bmpArray[intButton], classRadioButtonArray.bmpArray[intButton].Width, classRadioButtonArray.bmpArray[intButton].Height);
+            Bitmap bmp = new Bitmap(classRadioButtonArray.bmpArray[intButton], classRadioButtonArray.bmpArray[intButton].Width, classRadioButtonArray.bmpArray[intButton].Height);
             IntPtr hicon = bmp.GetHicon();
             bmp.Dispose();
             return new Cursor(hicon);

@@ -35,7 +35,7 @@ namespace ObdeRen
                     using (Graphics g = Graphics.FromImage(_bmpDull))
                     {
                         g.FillRectangle(new SolidBrush(clrBackground), new RectangleF(0, 0, _bmpDull.Width, _bmpDull.Height));
-                        for (int i = 0; i < 8; i++)
+                        for (int i = 0; i < (int)enuDirections._numDir; i++)
                         {
                             bool bolCorner = (i % 2 == 1);
                             if ((bolCorner && AllowCornerDirections) || (!bolCorner && AllowCrossDirections))

@@ -78,94 +78,86 @@ namespace ObdeRen
         private void drawImage()
         {
             this.bmpBack = new Bitmap(this.Width, this.Height);
-            Size size = TextRenderer.MeasureText(this.Text, this.fnt);
-            Bitmap bmpText = size.Width > 0 && size.Height > 0 ? new Bitmap(size.Width, size.Height) : (Bitmap)null;
+            Size szText = TextRenderer.MeasureText(this.Text, this.fnt);
+            Bitmap bmpText = szText.Width > 0 && szText.Height > 0 ? new Bitmap(szText.Width, szText.Height) : null;
             if (bmpText != null)
             {
-                using (Graphics graphics = Graphics.FromImage((System.Drawing.Image)bmpText))
+                using (Graphics graphics = Graphics.FromImage(bmpText))
                 {
-                    graphics.FillRectangle((Brush)new SolidBrush(this.clrBack), new RectangleF(0.0f, 0.0f, (float)bmpText.Width, (float)bmpText.Height));
-                    graphics.DrawString(this.Text, this.fnt, (Brush)new SolidBrush(this.clrFore), (PointF)new Point(0, 0));
+                    graphics.FillRectangle(new SolidBrush(this.clrBack), new RectangleF(0.0f, 0.0f, bmpText.Width, bmpText.Height));
+                    graphics.DrawString(this.Text, this.fnt, new SolidBrush(this.clrFore), new Point(0, 0));
                 }
             }
-            int num1 = size.Height / 2;
-            int num2 = 3;
-            this.recArea_Contents = new Rectangle(size.Height + num2, size.Height + num2, this.Width - (size.Height + num2), this.Height - (size.Height + num2));
+            int intRadius = szText.Height / 2;
+            int intMargin = 3;
+            this.recArea_Contents = new Rectangle(szText.Height + intMargin, szText.Height + intMargin, this.Width - (szText.Height + intMargin), this.Height - (szText.Height + intMargin));
             Pen pen = new Pen(this.clrFore, 2f);
-            using (Graphics graphics = Graphics.FromImage((System.Drawing.Image)this.bmpBack))
+            using (Graphics graphics = Graphics.FromImage(this.bmpBack))
             {
-                Point point;
-                graphics.DrawArc(pen, new Rectangle(num1, num1, 2 * num1, 2 * num1), 180f, 90f);
-                graphics.DrawArc(pen, new Rectangle(this.Width - 3 * num1, num1, 2 * num1, 2 * num1), 270f, 90f);
-                graphics.DrawArc(pen, new Rectangle(this.Width - 3 * num1, this.Height - 3 * num1, 2 * num1, 2 * num1), 0.0f, 90f);
-                graphics.DrawArc(pen, new Rectangle(num1, this.Height - 3 * num1, 2 * num1, 2 * num1), 90f, 90f);
-                Point pt1_1 = new Point(2 * num1, num1);
-                Point pt2_1 = new Point(this.Width - 2 * num1, num1);
-                graphics.DrawLine(pen, pt1_1, pt2_1);
-                Point pt1_2 = new Point(this.Width - num1, 2 * num1);
-                Point pt2_2 = new Point(this.Width - num1, this.Height - 2 * num1);
-                graphics.DrawLine(pen, pt1_2, pt2_2);
-                Point pt1_3 = new Point(this.Width - 2 * num1, this.Height - num1);
-                Point pt2_3 = new Point(2 * num1, this.Height - num1);
-                graphics.DrawLine(pen, pt1_3, pt2_3);
-                Point pt1_4 = new Point(num1, this.Height - 2 * num1);
-                Point pt2_4 = new Point(num1, 2 * num1);
-                graphics.DrawLine(pen, pt1_4, pt2_4);
+                Point ptText;
+                graphics.DrawArc(pen, new Rectangle(intRadius, intRadius, 2 * intRadius, 2 * intRadius), 180f, 90f);
+                graphics.DrawArc(pen, new Rectangle(this.Width - 3 * intRadius, intRadius, 2 * intRadius, 2 * intRadius), 270f, 90f);
+                graphics.DrawArc(pen, new Rectangle(this.Width - 3 * intRadius, this.Height - 3 * intRadius, 2 * intRadius, 2 * intRadius), 0.0f, 90f);
+                graphics.DrawArc(pen, new Rectangle(intRadius, this.Height - 3 * intRadius, 2 * intRadius, 2 * intRadius), 90f, 90f);
+                graphics.DrawLine(pen, new Point(2 * intRadius, intRadius), new Point(this.Width - 2 * intRadius, intRadius));
+                graphics.DrawLine(pen, new Point(this.Width - intRadius, 2 * intRadius), new Point(this.Width - intRadius, this.Height - 2 * intRadius));
+                graphics.DrawLine(pen, new Point(this.Width - 2 * intRadius, this.Height - intRadius), new Point(2 * intRadius, this.Height - intRadius));
+                graphics.DrawLine(pen, new Point(intRadius, this.Height - 2 * intRadius), new Point(intRadius, 2 * intRadius));
                 if (bmpText != null)
                 {
                     switch (this.DrawBorderStyle)
                     {
                         case groupBox.enuDrawBorder.Top_Left:
-                            point = new Point(3 * num1, 0);
+                            ptText = new Point(3 * intRadius, 0);
                             break;
                         case groupBox.enuDrawBorder.Top_Center:
-                            point = new Point((this.Width - bmpText.Width) / 2, 0);
+                            ptText = new Point((this.Width - bmpText.Width) / 2, 0);
                             break;
                         case groupBox.enuDrawBorder.Top_Right:
-                            point = new Point(this.Width - 3 * num1 - bmpText.Width, 0);
+                            ptText = new Point(this.Width - 3 * intRadius - bmpText.Width, 0);
                             break;
                         case groupBox.enuDrawBorder.Right_Top:
                             bmpText.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                            point = new Point(this.Width - bmpText.Width, 3 * num1);
+                            ptText = new Point(this.Width - bmpText.Width, 3 * intRadius);
                             break;
                         case groupBox.enuDrawBorder.Right_Center:
                             bmpText.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                            point = new Point(this.Width - bmpText.Width, (this.Height - bmpText.Height) / 2);
+                            ptText = new Point(this.Width - bmpText.Width, (this.Height - bmpText.Height) / 2);
                             break;
                         case groupBox.enuDrawBorder.Right_Bottom:
                             bmpText.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                            point = new Point(this.Width - bmpText.Width, this.Height - bmpText.Height - 3 * num1);
+                            ptText = new Point(this.Width - bmpText.Width, this.Height - bmpText.Height - 3 * intRadius);
                             break;
                         case groupBox.enuDrawBorder.Bottom_Right:
-                            point = new Point(this.Width - 3 * num1 - bmpText.Width, this.Height - bmpText.Height);
+                            ptText = new Point(this.Width - 3 * intRadius - bmpText.Width, this.Height - bmpText.Height);
                             break;
                         case groupBox.enuDrawBorder.Bottom_Center:
-                            point = new Point((this.Width - bmpText.Width) / 2, this.Height - bmpText.Height);
+                            ptText = new Point((this.Width - bmpText.Width) / 2, this.Height - bmpText.Height);
                             break;
                         case groupBox.enuDrawBorder.Bottom_Left:
-                            point = new Point(3 * num1, this.Height - bmpText.Height);
+                            ptText = new Point(3 * intRadius, this.Height - bmpText.Height);
                             break;
                         case groupBox.enuDrawBorder.Left_Bottom:
                             bmpText.RotateFlip(RotateFlipType.Rotate270FlipNone);
-                            point = new Point(0, this.Height - bmpText.Height - 3 * num1);
+                            ptText = new Point(0, this.Height - bmpText.Height - 3 * intRadius);
                             break;
                         case groupBox.enuDrawBorder.Left_Center:
                             bmpText.RotateFlip(RotateFlipType.Rotate270FlipNone);
-                            point = new Point(0, (this.Height - bmpText.Height) / 2);
+                            ptText = new Point(0, (this.Height - bmpText.Height) / 2);
                             break;
                         case groupBox.enuDrawBorder.Left_Top:
                             bmpText.RotateFlip(RotateFlipType.Rotate270FlipNone);
-                            point = new Point(0, 3 * num1);
+                            ptText = new Point(0, 3 * intRadius);
                             break;
                         default:
-                            point = new Point();
+                            ptText = new Point();
                             break;
                     }
-                    graphics.DrawImage((System.Drawing.Image)bmpText, point);
-                    this.recArea_Text = new Rectangle(point, bmpText.Size);
+                    graphics.DrawImage(bmpText, ptText);
+                    this.recArea_Text = new Rectangle(ptText, bmpText.Size);
                 }
             }
-            this.BackgroundImage = (System.Drawing.Image)this.bmpBack;
+            this.BackgroundImage = this.bmpBack;
         }
 
         public Rectangle Area_Contents
@@ -189,7 +181,7 @@ namespace ObdeRen
         private string strText = "group box";
         private Color clrBack = Color.LightGray;
         private Color clrFore = Color.Black;
-        private Bitmap bmpBack = (Bitmap)null;
+        private Bitmap bmpBack = null;
         private Rectangle recArea_Contents = new Rectangle();
         private Rectangle recArea_Text = new Rectangle();
 
