@@ -834,8 +834,8 @@ namespace FileDialog_GUI
                                     ? cScrollBarUnderMouse.ptGrab.X - ptClick.X
                                     : cScrollBarUnderMouse.ptGrab.Y - ptClick.Y;
                 double dblValue     = cScrollBarUnderMouse.eType == classScrollBar.enuScrollBarType.Horizontal
-                                    ? Diff / (double)((1.0-cScrollBarUnderMouse.Step_Large)*cScrollBarUnderMouse.recArea.Width)
-                                    : Diff / (double)((1.0-cScrollBarUnderMouse.Step_Large)*cScrollBarUnderMouse.recArea.Height);
+                                    ? Diff / ((1.0-cScrollBarUnderMouse.Step_Large)*cScrollBarUnderMouse.recArea.Width)
+                                    : Diff / ((1.0-cScrollBarUnderMouse.Step_Large)*cScrollBarUnderMouse.recArea.Height);
                 
                 cScrollBarUnderMouse.ptGrab
                                     = ptClick;
@@ -1348,7 +1348,7 @@ namespace FileDialog_GUI
                                             lstButtonsSelected.Clear();
                                             lstButtonsSelected.Add(cBtnUnderMouse);
                                             lstFiles.Clear();
-                                            lstFiles.Add(((classTreeItem)cBtnUnderMouse.obj).strPath);
+                                            lstFiles.Add(cTI.strPath);
                                             confirm();
                                         }
                                             break;
@@ -1765,7 +1765,7 @@ namespace FileDialog_GUI
                 {
                     if (BackgroundImage != null)
                     {
-                        g.DrawImage((Image)BackgroundImage, 0, 0, Width, Height);
+                        g.DrawImage(BackgroundImage, 0, 0, Width, Height);
                     }
                     else
                     {
@@ -2089,22 +2089,22 @@ namespace FileDialog_GUI
                             .lstElements[txtInput.SelectionStart].obj;
                         ptDest                          =  btn.recArea.Location;
                         ptDest.X                        += 2;
-                        Point ptEndQ                    = new Point(ptDest.X, (int)btn.recArea.Bottom);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color,2),ptDest, ptEndQ);
+                        Point ptEnd                     = new Point(ptDest.X, btn.recArea.Bottom);
+                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color,2),ptDest, ptEnd);
                     }
                     else if (regUserInput_TextInput.cSweepAndPrune.lstElements.Count > 0)
                     {
                         btn                             = (classButton)regUserInput_TextInput.cSweepAndPrune
                             .lstElements[regUserInput_TextInput.cSweepAndPrune.lstElements.Count-1].obj;
                         ptDest                          = new Point(btn.recArea.Right, btn.recArea.Top);
-                        Point ptEndQ                    = new Point(ptDest.X, (int)btn.recArea.Bottom);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEndQ);
+                        Point ptEnd                     = new Point(ptDest.X, btn.recArea.Bottom);
+                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEnd);
                     }
                     else
                     {
                         ptDest                          = new Point(3,0);
-                        Point ptEndQ                    = new Point(ptDest.X, (int)regUserInput_TextInput.bmp.Height);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEndQ);
+                        Point ptEnd                     = new Point(ptDest.X, regUserInput_TextInput.bmp.Height);
+                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEnd);
                     }
                 }
             }

@@ -49,9 +49,7 @@ namespace FileDialog_GUI
         {
             if(Refreshed) return;
 
-            enuViewStyle    loc = cRegContent.fd_Parent.cTICurrent != null ? cRegContent.fd_Parent.cTICurrent.eViewStyle : Style;
-
-            Draw(loc);
+            Draw(cRegContent.fd_Parent.cTICurrent != null ? cRegContent.fd_Parent.cTICurrent.eViewStyle : Style);
         }
 
         private bool bolDrawButtons = false;
@@ -89,12 +87,12 @@ namespace FileDialog_GUI
                     cRegContent.cSweepAndPrune.lstElements.Clear();
 
                     int iChCount = 8;
-                    /*_iTemp is used for the calculation of the line height of the font. Since the Font Height may differ from the line height, iChCount chars are "measured" and "divided" by iChCount once more to the line height of the chars.*/ 
-                    string _iTemp = "Testing\r\n";
-                    for (int index = 0; index < iChCount; index++) _iTemp += _iTemp;
-                    double iLineH = TextRenderer.MeasureText(_iTemp, cRegContent.font).Height;
+                    /*_strLines is used for the calculation of the line height of the font. Since the Font Height may differ from the line height, iChCount chars are "measured" and "divided" by iChCount once more to the line height of the chars.*/ 
+                    string _strLines = "Testing\r\n";
+                    for (int index = 0; index < iChCount; index++) _strLines += _strLines;
+                    double iLineH = TextRenderer.MeasureText(_strLines, cRegContent.font).Height;
                     double dFactor = Math.Pow(2, iChCount);
-                    double lineH_Est = (double)((double)iLineH / dFactor);
+                    double lineH_Est = iLineH / dFactor;
 
                     if (lstIconSizes.Count == 0)
                     {
@@ -107,10 +105,10 @@ namespace FileDialog_GUI
                         lstIconSizes.AddRange(szTemp.ToList());
                     }
 
-                    int     iTemp = (int)lineH_Est + ((int)eViewStyle > (int)classDraw_Content.enuViewStyle.Small_icons ? lstIconSizes[(int)eViewStyle].Height : 0),                            
+                    int     iBtnHeight = (int)lineH_Est + ((int)eViewStyle > (int)classDraw_Content.enuViewStyle.Small_icons ? lstIconSizes[(int)eViewStyle].Height : 0),                            
                             space = 3,                            
                             bmp_Height = cRegContent.rec.Height - cRegContent.ScrollBarWidth,
-                            lines_max = (int)Math.Floor((double)(bmp_Height - 2 * space) / (double)(iTemp)),                            
+                            lines_max = (int)Math.Floor((double)(bmp_Height - 2 * space) / (double)(iBtnHeight)),                            
                             lines_cur = 0;
 
                     if(lines_max < 1) lines_max = 1;
@@ -158,11 +156,11 @@ namespace FileDialog_GUI
                             lstButtons.Add(btn);
                             btn.cParentRegion = cRegContent;
 
-                            cSAPC.tag = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File);
+                            cSAPC.tag = cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File;
                             cSAPC.obj = btn;
 
                             btn.obj = cTI;
-                            btn.eButtonType = (classButton.enuButtonType)(cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File);
+                            btn.eButtonType = cTI.eTreeItemType == classTreeItem.enuTreeItemType.directory?classButton.enuButtonType.Directory:classButton.enuButtonType.File;
 
 
                             Size    szText = TextRenderer.MeasureText(cTI.strName, cRegContent.font),                                    
@@ -175,7 +173,7 @@ namespace FileDialog_GUI
                                 case enuViewStyle.Small_icons:
                                     {
                                         sz.Width = szText.Width + szIcon.Width;
-                                        sz.Height = iTemp;
+                                        sz.Height = iBtnHeight;
                                                                                 
                                         btn.recArea.Size = new Size(sz.Width, sz.Height);
                                         if (column_width < sz.Width + space) column_width = sz.Width + space;
@@ -191,7 +189,7 @@ namespace FileDialog_GUI
                                 default:
                                     {
                                         sz.Width = szText.Width > szIcon.Width ? szText.Width : szIcon.Width;
-                                        sz.Height = iTemp;
+                                        sz.Height = iBtnHeight;
                                                                                 
                                         btn.recArea.Size = new Size(sz.Width, sz.Height);
                                         if (column_width < sz.Width + space) column_width = sz.Width + space;
@@ -206,8 +204,8 @@ namespace FileDialog_GUI
                             if (lstButtons.Count > lines_max)/*New column*/                            
                             {                                
                                 lstButtons.Remove(btn);
-                                var temp = from button in lstButtons orderby button.recArea.Width descending select button;
-                                lstButtons = temp.ToList();
+                                var columnGroup = from button in lstButtons orderby button.recArea.Width descending select button;
+                                lstButtons = columnGroup.ToList();
 
 
                                 for(int i = 1; i < lstButtons.Count; i++)
@@ -235,8 +233,7 @@ namespace FileDialog_GUI
                         List<classButton>   lstLastColumnButtons = new List<classButton> ();                        
                         for (int index = _last_column; index < cRegContent.cSweepAndPrune.lstElements.Count; index++)
                         {
-                            classButton bTemp = (classButton)cRegContent.cSweepAndPrune.lstElements[index].obj;
-                            lstLastColumnButtons.Add(bTemp);                        
+                            lstLastColumnButtons.Add((classButton)cRegContent.cSweepAndPrune.lstElements[index].obj);                        
                         }
 
                         /*To beautify the output the buttons within the last column are sorted by width and all buttons are resized to the max width of the column.*/

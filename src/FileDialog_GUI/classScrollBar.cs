@@ -82,23 +82,23 @@ namespace FileDialog_GUI
                                 }
 
                                 
-                                classSweepAndPrune.classElement element = new classSweepAndPrune.classElement ();
-                                element.obj = enuScrollBar_Regions.BeforeSlider;
-                                element.rec = new Rectangle(0, 0, iSliderlocation, sz.Height);                                
-                                cSweepAndPrune.Add(ref element);
+                                classSweepAndPrune.classElement elementBeforeSlider = new classSweepAndPrune.classElement ();
+                                elementBeforeSlider.obj = enuScrollBar_Regions.BeforeSlider;
+                                elementBeforeSlider.rec = new Rectangle(0, 0, iSliderlocation, sz.Height);                                
+                                cSweepAndPrune.Add(ref elementBeforeSlider);
 
-                                classSweepAndPrune.classElement element2 = new classSweepAndPrune.classElement ();
-                                element2.obj = enuScrollBar_Regions.Slider;
-                                element2.rec = new Rectangle(iSliderlocation, 0, iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth, sz.Height);
-                                cSweepAndPrune.Add(ref element2);
+                                classSweepAndPrune.classElement elementSlider = new classSweepAndPrune.classElement ();
+                                elementSlider.obj = enuScrollBar_Regions.Slider;
+                                elementSlider.rec = new Rectangle(iSliderlocation, 0, iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth, sz.Height);
+                                cSweepAndPrune.Add(ref elementSlider);
 
-                                classSweepAndPrune.classElement element3 = new classSweepAndPrune.classElement ();
-                                element3.obj = enuScrollBar_Regions.AfterSlider;
-                                element3.rec = new Rectangle(iSliderlocation + (iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth),
+                                classSweepAndPrune.classElement elementAfterSlider = new classSweepAndPrune.classElement ();
+                                elementAfterSlider.obj = enuScrollBar_Regions.AfterSlider;
+                                elementAfterSlider.rec = new Rectangle(iSliderlocation + (iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth),
                                                              0,
                                                              sz.Width - iSliderlocation - (iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth),
                                                              sz.Height);                                
-                                cSweepAndPrune.Add(ref element3);
+                                cSweepAndPrune.Add(ref elementAfterSlider);
                                 break;
                             }
 
@@ -124,23 +124,23 @@ namespace FileDialog_GUI
                                 }
 
 
-                                classSweepAndPrune.classElement element = new classSweepAndPrune.classElement();
-                                element.obj = enuScrollBar_Regions.BeforeSlider;
-                                element.rec = new Rectangle(0, 0, sz.Width, iSliderlocation);
-                                cSweepAndPrune.Add(ref element);
+                                classSweepAndPrune.classElement elementBeforeSlider = new classSweepAndPrune.classElement();
+                                elementBeforeSlider.obj = enuScrollBar_Regions.BeforeSlider;
+                                elementBeforeSlider.rec = new Rectangle(0, 0, sz.Width, iSliderlocation);
+                                cSweepAndPrune.Add(ref elementBeforeSlider);
 
-                                classSweepAndPrune.classElement element2 = new classSweepAndPrune.classElement();
-                                element2.obj = enuScrollBar_Regions.Slider;
-                                element2.rec = new Rectangle(0, iSliderlocation, sz.Width, iSliderHeight>conSliderMinWidth?iSliderHeight:conSliderMinWidth);
-                                cSweepAndPrune.Add(ref element2);
+                                classSweepAndPrune.classElement elementSlider = new classSweepAndPrune.classElement();
+                                elementSlider.obj = enuScrollBar_Regions.Slider;
+                                elementSlider.rec = new Rectangle(0, iSliderlocation, sz.Width, iSliderHeight>conSliderMinWidth?iSliderHeight:conSliderMinWidth);
+                                cSweepAndPrune.Add(ref elementSlider);
 
-                                classSweepAndPrune.classElement element3 = new classSweepAndPrune.classElement();
-                                element3.obj = enuScrollBar_Regions.AfterSlider;
-                                element3.rec = new Rectangle(0,
+                                classSweepAndPrune.classElement elementAfterSlider = new classSweepAndPrune.classElement();
+                                elementAfterSlider.obj = enuScrollBar_Regions.AfterSlider;
+                                elementAfterSlider.rec = new Rectangle(0,
                                                              iSliderlocation + (iSliderHeight > conSliderMinWidth? iSliderHeight: conSliderMinWidth),
                                                              sz.Width,
                                                              sz.Height - iSliderlocation - (iSliderHeight > conSliderMinWidth?iSliderHeight: conSliderMinWidth));
-                                cSweepAndPrune.Add(ref element3);
+                                cSweepAndPrune.Add(ref elementAfterSlider);
                                 break;
                             }
                     }
