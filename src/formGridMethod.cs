@@ -708,8 +708,8 @@ namespace GridMethod
 			formatter.Serialize(file, clrGridColor.R);
 			formatter.Serialize(file, clrGridColor.G);
 			formatter.Serialize(file, clrGridColor.B);
-			formatter.Serialize(file, (double)txtRatio_X.Value);
-			formatter.Serialize(file, (double)txtRatio_Y.Value);
+			formatter.Serialize(file, txtRatio_X.Value);
+			formatter.Serialize(file, txtRatio_Y.Value);
 			formatter.Serialize(file, this.RulerMeasureFromEdge);
 			formatter.Serialize(file, this.QuadrantInfo_IsDrawn);
 			formatter.Serialize(file, chkAutoSize.Checked);
@@ -718,7 +718,7 @@ namespace GridMethod
 			formatter.Serialize(file, Metric);
 			formatter.Serialize(file, DrawRuler);
 			formatter.Serialize(file, ToolTip_Enable);
-			formatter.Serialize(file, (double)dblZoom);
+			formatter.Serialize(file, dblZoom);
 			formatter.Serialize(file, ptFocus.X);
 			formatter.Serialize(file, ptFocus.Y);
 			switch (frmWindowState)
@@ -888,11 +888,11 @@ namespace GridMethod
 			if (bmpSource == null) return;
 
 			Point ptQuadrant = QuadrantMouseOver();
-			Point ptFocus = new Point(
+			Point ptQuadrantCenter = new Point(
 				(int)((ptQuadrant.X + 0.5) * GridWidth),
 				(int)((ptQuadrant.Y + 0.5) * GridHeight));
 			if (DrawRuler) drawGrid();
-			picViewer.lstRegions[0].ptFocus = ptFocus;
+			picViewer.lstRegions[0].ptFocus = ptQuadrantCenter;
 			picViewer.lstRegions[0].Refreshed = false;
 			picViewer.Display();
 		}
@@ -1001,7 +1001,7 @@ namespace GridMethod
 		private void drawQuadrantInfo(ref Graphics g)
 		{
 			if (this.bmpSource == null || !QuadrantInfo_IsDrawn) return;
-			SolidBrush brMax = new SolidBrush(lbtnGridColor.BackColor);
+			SolidBrush brGrid = new SolidBrush(lbtnGridColor.BackColor);
 			Font ft = new Font("ms sans-serif", 10.0f);
 			int intShift = 5;
 			for (int intX = 0; intX < nudGridWidth.Value; intX++)
@@ -1009,9 +1009,9 @@ namespace GridMethod
 				for (int intY = 0; intY < nudGridHeight.Value; intY++)
 				{
 					Point ptGrid = GridCorner(intX, intY);
-					Point ptLocation = new Point(ptGrid.X + intShift, ptGrid.Y + intShift);
+					Point ptText = new Point(ptGrid.X + intShift, ptGrid.Y + intShift);
 					string colRow = "(" + intX.ToString() + ", " + intY.ToString() + ")";
-					g.DrawString(colRow, ft, brMax, new PointF(ptLocation.X, ptLocation.Y));
+					g.DrawString(colRow, ft, brGrid, new PointF(ptText.X, ptText.Y));
 				}
 			}
 		}
@@ -1215,29 +1215,29 @@ namespace GridMethod
 
 		private void placeObjects()
 		{
-			int axisX = 15;
-			int axisY = 3;
+			int intMargin = 15;
+			int intSpacing = 3;
 
-			lbtnImage.Location = new Point(axisX, axisX);
-			lbtnGridColor.Location = new Point(lbtnImage.Left, lbtnImage.Bottom + axisY);
-			lbtnBackColor.Location = new Point(axisX, lbtnGridColor.Bottom + axisY);
-			lblGridSize.Location = new Point(lbtnImage.Left, lbtnBackColor.Bottom + axisY);
-			nudGridWidth.Location = new Point(lblGridSize.Right + axisY, lblGridSize.Top);
-			nudGridHeight.Location = new Point(nudGridWidth.Right + axisY, lblGridSize.Top);
+			lbtnImage.Location = new Point(intMargin, intMargin);
+			lbtnGridColor.Location = new Point(lbtnImage.Left, lbtnImage.Bottom + intSpacing);
+			lbtnBackColor.Location = new Point(intMargin, lbtnGridColor.Bottom + intSpacing);
+			lblGridSize.Location = new Point(lbtnImage.Left, lbtnBackColor.Bottom + intSpacing);
+			nudGridWidth.Location = new Point(lblGridSize.Right + intSpacing, lblGridSize.Top);
+			nudGridHeight.Location = new Point(nudGridWidth.Right + intSpacing, lblGridSize.Top);
 
-			lblRatio_X.Location = new Point(lblGridSize.Left, nudGridHeight.Bottom + axisY);
-			txtRatio_X.Location = new Point(lblRatio_X.Right + axisY, lblRatio_X.Top);
-			lblRatio_Y.Location = new Point(lblGridSize.Left, txtRatio_X.Bottom + axisY);
-			txtRatio_Y.Location = new Point(lblRatio_Y.Right + axisY, lblRatio_Y.Top);
+			lblRatio_X.Location = new Point(lblGridSize.Left, nudGridHeight.Bottom + intSpacing);
+			txtRatio_X.Location = new Point(lblRatio_X.Right + intSpacing, lblRatio_X.Top);
+			lblRatio_Y.Location = new Point(lblGridSize.Left, txtRatio_X.Bottom + intSpacing);
+			txtRatio_Y.Location = new Point(lblRatio_Y.Right + intSpacing, lblRatio_Y.Top);
 
-			chkAutoSize.Location = new Point(lblGridSize.Left, txtRatio_Y.Bottom + axisY);
-			lblCanvas_Width.Location = new Point(lblGridSize.Left, chkAutoSize.Bottom + axisY);
-			txtCanvas_Width.Location = new Point(lblCanvas_Width.Right + axisY, lblCanvas_Width.Top);
-			lblCanvas_Height.Location = new Point(lblGridSize.Left, txtCanvas_Width.Bottom + axisY);
-			txtCanvas_Height.Location = new Point(lblCanvas_Height.Right + axisY, lblCanvas_Height.Top);
+			chkAutoSize.Location = new Point(lblGridSize.Left, txtRatio_Y.Bottom + intSpacing);
+			lblCanvas_Width.Location = new Point(lblGridSize.Left, chkAutoSize.Bottom + intSpacing);
+			txtCanvas_Width.Location = new Point(lblCanvas_Width.Right + intSpacing, lblCanvas_Width.Top);
+			lblCanvas_Height.Location = new Point(lblGridSize.Left, txtCanvas_Width.Bottom + intSpacing);
+			txtCanvas_Height.Location = new Point(lblCanvas_Height.Right + intSpacing, lblCanvas_Height.Top);
 
-			grbControls.Width = txtCanvas_Height.Right + 15;
-			grbControls.Height = txtCanvas_Height.Bottom + axisY + 15;
+			grbControls.Width = txtCanvas_Height.Right + intMargin;
+			grbControls.Height = txtCanvas_Height.Bottom + intSpacing + intMargin;
 			picAbout.Location = new Point(this.Width - 15 - picAbout.Width, grbControls.Top);
 			picAbout.BringToFront();
 		}
