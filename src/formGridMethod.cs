@@ -470,6 +470,7 @@ namespace GridMethod
 					g.DrawImage(_bmpSource, rcDest, rcSource, GraphicsUnit.Pixel);
 				}
 			}
+			if (!chkAutoSize.Checked) return;
 			txtRatio_X.Value = (double)txtCanvas_Width.Value / (double)bmpSource.Width;
 			txtRatio_Y.Value = txtRatio_X.Value;
 		}
@@ -751,7 +752,9 @@ namespace GridMethod
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				_bmpAutoSized = null;
-				_bmpSource = (Bitmap)Image.FromFile(dlg.FileName);
+				if (_bmpSource != null) _bmpSource.Dispose();
+				try { using (Image img = Image.FromFile(dlg.FileName)) _bmpSource = new Bitmap(img); }
+				catch (System.Exception) { _bmpSource = Resources.Error_Loading_Grid_Method; }
 				picViewer.lstRegions[0].bmpSource = new Bitmap(bmpSource);
 				drawGrid();
 			}
@@ -788,12 +791,13 @@ namespace GridMethod
 		{
 			lblOutput.BringToFront();
 			lblOutput.Location = new Point((this.Width - lblOutput.Width) / 2, this.Height - lblOutput.Height - 45);
-			szForm = new Size(this.Width, this.Height);
+			if (this.WindowState != FormWindowState.Minimized) szForm = new Size(this.Width, this.Height);
 			placeObjects();
 		}
 
 		private void FormGridMethod_LocationChanged(object sender, System.EventArgs e)
 		{
+			if (this.WindowState == FormWindowState.Minimized) return;
 			ptLocation = new Point(this.Left, this.Top);
 			frmWindowState = this.WindowState;
 		}
@@ -1014,6 +1018,8 @@ namespace GridMethod
 					g.DrawString(colRow, ft, brGrid, new PointF(ptText.X, ptText.Y));
 				}
 			}
+			brGrid.Dispose();
+			ft.Dispose();
 		}
 		private void drawRuler(ref Graphics g)
 		{
@@ -1074,7 +1080,10 @@ namespace GridMethod
 						g.DrawString(str, ft, brush, pt6);
 					}
 				}
+				ft.Dispose();
+				brush.Dispose();
 			}
+			pen.Dispose();
 		}
 		private void drawGrid()
 		{
@@ -1133,6 +1142,7 @@ namespace GridMethod
 			}
 			drawQuadrantInfo(ref g);
 			g.Dispose();
+			pn.Dispose();
 			picViewer.lstRegions[0].Refreshed = false;
 			picViewer.Display();
 		}
@@ -1180,6 +1190,7 @@ namespace GridMethod
 		private void FormGridMethod_Activated(object sender, EventArgs e)
 		{
 			if (bolActivated) return;
+			bolActivated = true;
 			this.Hide();
 			frmFlash = new formFlash();
 			frmFlash.Show();
@@ -1192,7 +1203,6 @@ namespace GridMethod
 			frmFlash.Dispose();
 			frmFlash = null;
 			this.Show();
-			bolActivated = true;
 		}
 
 		#endregion
