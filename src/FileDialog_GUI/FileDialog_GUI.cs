@@ -1653,7 +1653,7 @@ namespace FileDialog_GUI
             {
                 strFilter          = value;
                 lstFilters         = classFileFilterItem.Parse(strFilter);
-                FilterIndex        = 0;
+                intFilterIndex     = 1;
             }
         }
         public classRegion RegionUnderMouse
@@ -2090,7 +2090,7 @@ namespace FileDialog_GUI
                         ptDest                          =  btn.recArea.Location;
                         ptDest.X                        += 2;
                         Point ptEnd                     = new Point(ptDest.X, btn.recArea.Bottom);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color,2),ptDest, ptEnd);
+                        using (Pen pen = new Pen(regUserInput_TextInput.brForeground.Color,2)) g.DrawLine(pen,ptDest, ptEnd);
                     }
                     else if (regUserInput_TextInput.cSweepAndPrune.lstElements.Count > 0)
                     {
@@ -2098,13 +2098,13 @@ namespace FileDialog_GUI
                             .lstElements[regUserInput_TextInput.cSweepAndPrune.lstElements.Count-1].obj;
                         ptDest                          = new Point(btn.recArea.Right, btn.recArea.Top);
                         Point ptEnd                     = new Point(ptDest.X, btn.recArea.Bottom);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEnd);
+                        using (Pen pen = new Pen(regUserInput_TextInput.brForeground.Color, 2)) g.DrawLine(pen, ptDest, ptEnd);
                     }
                     else
                     {
                         ptDest                          = new Point(3,0);
                         Point ptEnd                     = new Point(ptDest.X, regUserInput_TextInput.bmp.Height);
-                        g.DrawLine(new Pen(regUserInput_TextInput.brForeground.Color, 2), ptDest, ptEnd);
+                        using (Pen pen = new Pen(regUserInput_TextInput.brForeground.Color, 2)) g.DrawLine(pen, ptDest, ptEnd);
                     }
                 }
             }

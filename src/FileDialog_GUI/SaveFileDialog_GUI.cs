@@ -28,7 +28,7 @@ namespace FileDialog_GUI
                     // User can omit file extension
                     string file = lstFiles[0];
                     int dot = System.IO.Path.GetFileName(file).IndexOf('.');
-                    if (dot < 0)
+                    if (dot < 0 && !string.IsNullOrEmpty(DefaultExt))
                         file += "." + DefaultExt;
                     return file;
                 }

@@ -44,7 +44,7 @@ namespace FileDialog_GUI
         public classTreeItem cTI = null;
 
         public Rectangle recText = new Rectangle();
-        public Font fnt = new Font("ms sans-serif", 10, FontStyle.Regular);
+        public static Font fnt = new Font("ms sans-serif", 10, FontStyle.Regular);
 
         public Rectangle recIcon = new Rectangle();
 
@@ -102,7 +102,7 @@ namespace FileDialog_GUI
         string getExtensionFromPath(string strPath) 
         {
             int i= strPath.LastIndexOf(".");
-            if (i >= 0)
+            if (i > strPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar))
             {
                 string strExt = strPath.Substring(i + 1);
                 return strExt!=null? strExt: "";
@@ -274,7 +274,7 @@ namespace FileDialog_GUI
                                                                 }
                                                             }
                                                         }
-                                                        catch (Exception) { }
+                                                        catch (Exception) { g.DrawString(cTI.strName, cParentRegion.font, cParentRegion.brForeground, ptText); }
                                                         if (bmpFile != null) bmpFile.Dispose();
                                                         bmpFile = null;
                                                     }

@@ -282,6 +282,7 @@ namespace FileDialog_GUI
                     DrawButtonsOnScreen(eViewStyle);                    
 
                     cRegContent.IsRefreshed = true;
+                    if (_brBack != cRegContent.brBackground) _brBack.Dispose();
                     #endregion
                 }
                 else

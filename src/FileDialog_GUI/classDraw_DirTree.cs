@@ -113,7 +113,7 @@ namespace FileDialog_GUI
                 classButton cBtn_ExpandCollapse_Directory = new classButton
                 {
                     cParentRegion = cRegDirTree,
-                    recArea = new Rectangle(ptBtn, bmpCollapsed.Size),
+                    recArea = new Rectangle(ptBtn, cTI.Expanded ? bmpExpanded.Size : bmpCollapsed.Size),
                     bmp = cTI.Expanded ? bmpExpanded : bmpCollapsed,
                     bmpHighlight = cTI.Expanded ? bmpExpanded_Highlight : bmpCollapsed_Highlight,
                     eButtonType = classButton.enuButtonType.ExpandCollapse,
@@ -212,9 +212,6 @@ namespace FileDialog_GUI
                     Bitmap bmp = !cBtn.Toggled && !cBtn.HighLight ? cBtn.bmp : cBtn.bmpHighlight;
                     g.DrawImage(bmp, cBtn.ptDraw);
                 }
-                int intRadius = 3;
-                g.DrawEllipse(Pens.Red, new RectangleF(cRegDirTree.ptRecVisible_Offset.X - intRadius,
-                    cRegDirTree.ptRecVisible_Offset.Y - intRadius, 2 * intRadius, 2 * intRadius));
             }
             lstBtnOnScreen = lstBtnOnScreen_TMP;
             cRegDirTree.fd_Parent.DrawScreen();
@@ -272,6 +269,8 @@ namespace FileDialog_GUI
                 g.DrawLine(p_Highlight, ptC[0], ptC[1]);
                 g.DrawLine(p_Highlight, ptC[1], ptC[2]);
             }
+            p.Dispose();
+            p_Highlight.Dispose();
         }
     }
 }

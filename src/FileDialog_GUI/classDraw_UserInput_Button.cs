@@ -24,9 +24,10 @@ namespace FileDialog_GUI
             using (Graphics g = Graphics.FromImage(cBtn.bmpHighlight))
             {
                 g.FillRectangle(cBtn.cParentRegion.brForeground, 0, 0, cBtn.bmp.Width, cBtn.bmp.Height);
-                g.DrawRectangle(new Pen(br), 0, 0, cBtn.bmp.Width - 1, cBtn.bmp.Height - 1);
+                using (Pen pen = new Pen(br)) g.DrawRectangle(pen, 0, 0, cBtn.bmp.Width - 1, cBtn.bmp.Height - 1);
                 g.DrawString(cBtn.Text, cBtn.cParentRegion.font, br, new Point(1, 1));
             }
+            if (br != cBtn.cParentRegion.brBackground) br.Dispose();
         }
     }
 }

@@ -230,6 +230,8 @@ namespace FileDialog_GUI
             set
             {
                 clrBackground = value;
+                if (brBackground != null) brBackground.Dispose();
+                if (pBackground != null) pBackground.Dispose();
                 brBackground = new SolidBrush(value);
                 pBackground = new Pen(value);
                 IsRefreshed = false;
@@ -241,6 +243,8 @@ namespace FileDialog_GUI
             set
             {
                 clrForeground = value;
+                if (brForeground != null) brForeground.Dispose();
+                if (pForeground != null) pForeground.Dispose();
                 brForeground = new SolidBrush(value);
                 pForeground = new Pen(value);
                 IsRefreshed = false;

@@ -67,6 +67,7 @@ namespace FileDialog_GUI
                                 int         iSliderWidth = (int)(sz.Width * dblStep_Large),
                                             iSliderlocation = (int)((sz.Width - iSliderWidth) * Value);
 
+                                if (_bmp != null) _bmp.Dispose();
                                 _bmp = new Bitmap(sz.Width, sz.Height);                            
                                 SolidBrush  br = cParent.brBackground;
                                 Pen         pen = cParent.pForeground;
@@ -76,7 +77,7 @@ namespace FileDialog_GUI
                                     g.FillRectangle(br, 0, 0, _bmp.Width, _bmp.Height);
                                     g.DrawRectangle(pen, 0, 0, _bmp.Width - 1, _bmp.Height - 1);
 
-                                    g.FillRectangle(new SolidBrush(cParent.ColorForeground),
+                                    g.FillRectangle(cParent.brForeground,
                                                     iSliderlocation, 0,
                                                     iSliderWidth > conSliderMinWidth?iSliderWidth: conSliderMinWidth, sz.Height);
                                 }
@@ -109,6 +110,7 @@ namespace FileDialog_GUI
 
                                             iSliderlocation = (int)((sz.Height - iSliderHeight) * Value);
 
+                                if (_bmp != null) _bmp.Dispose();
                                 _bmp = new Bitmap(sz.Width, sz.Height);                            
                                 SolidBrush  br = cParent.brBackground;
                                 Pen         pen = cParent.pForeground;
@@ -118,7 +120,7 @@ namespace FileDialog_GUI
                                     g.FillRectangle(br, 0, 0, _bmp.Width, _bmp.Height);
                                     g.DrawRectangle(pen, 0, 0, _bmp.Width - 1, _bmp.Height - 1);
 
-                                    g.FillRectangle(new SolidBrush(cParent.ColorForeground),
+                                    g.FillRectangle(cParent.brForeground,
                                                     0, iSliderlocation,
                                                     sz.Width, iSliderHeight>conSliderMinWidth?iSliderHeight:conSliderMinWidth);
                                 }
