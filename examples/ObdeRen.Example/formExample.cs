@@ -110,6 +110,7 @@ namespace ObdeRen.Example
         {
             DialogResult eResult = dlg.ShowDialog();
             pnlDebug.Write(dlg.GetType().Name + ": " + eResult + " " + dlg.FileName);
+            dlg.Dispose();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace ObdeRen
@@ -6,7 +7,7 @@ namespace ObdeRen
     {
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            HandledMouseEventArgs e2 = new HandledMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta / SystemInformation.MouseWheelScrollLines);
+            HandledMouseEventArgs e2 = new HandledMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta / Math.Max(1, SystemInformation.MouseWheelScrollLines));
             base.OnMouseWheel(e2);
             if (e is HandledMouseEventArgs) ((HandledMouseEventArgs)e).Handled = e2.Handled;
         }

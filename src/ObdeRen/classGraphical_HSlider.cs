@@ -47,7 +47,7 @@ namespace ObdeRen
         {
             if (!this.bolMouseDown)
                 return;
-            this.ptMouse.X = e.X;
+            this.ptMouse.X = Math.Max(0, Math.Min(this.Width, e.X));
             double dblFraction = (double)this.ptMouse.X / (double)this.Width;
             double dblRange = (double)(this.Max - this.Min);
             this.Value = (int)((double)this.Min + dblFraction * dblRange);
@@ -190,7 +190,7 @@ namespace ObdeRen
             {
                 if (intDifference > 0)
                     this.intSlider_BitmapIndex = (this.intSlider_BitmapIndex + 1) % this.bmpSlider.Length;
-                else
+                else if (intDifference < 0)
                     this.intSlider_BitmapIndex = (this.intSlider_BitmapIndex + this.bmpSlider.Length - 1) % this.bmpSlider.Length;
             }
             this.Draw();
@@ -456,7 +456,7 @@ namespace ObdeRen
 
         private void setAspectRatio()
         {
-            this.dblAspectRatio = this.Width / this.Height;
+            this.dblAspectRatio = (double)this.Width / (double)this.Height;
         }
 
         public void refresh()
@@ -469,6 +469,7 @@ namespace ObdeRen
         {
             if (this.bmpSlider == null || this.bmpBackground == null)
                 return;
+            Bitmap bmpPrevious = this.bmpCurrent;
             this.bmpCurrent = new Bitmap(this.Size.Width, this.Size.Height);
             Bitmap bmp = new Bitmap(this.bmpSlider[this.intSlider_BitmapIndex].Width, this.bmpSlider[this.intSlider_BitmapIndex].Height);
             using (Graphics graphics = Graphics.FromImage(bmp))
@@ -489,6 +490,7 @@ namespace ObdeRen
                 Point ptSlider = new Point(this.ptSlider_Screen.X - szSlider.Width / 2, this.ptSlider_Screen.Y - (int)((double)szSlider.Height * 0.8));
                 recDest = new Rectangle(ptSlider, szSlider);
                 graphics.DrawImage(bmp, recDest, recSource, GraphicsUnit.Pixel);
+                bmp.Dispose();
                 if (this.bmpForeground != null)
                 {
                     recSource = new Rectangle(new Point(0, 0), this.bmpForeground.Size);
@@ -508,6 +510,7 @@ namespace ObdeRen
                 }
             }
             this.Image = this.bmpCurrent;
+            if (bmpPrevious != null) bmpPrevious.Dispose();
             this.Refresh();
         }
     }

@@ -44,6 +44,7 @@ namespace ObdeRen
                                 Bitmap bmp = Arrow_Draw(eDir, colorArrows_Dull, colorBackground);
                                 Point pt = ArrowCenter(eDir);
                                 g.DrawImage(bmp, new PointF(pt.X - (bmp.Width / 2), pt.Y - (bmp.Height / 2)));
+                                bmp.Dispose();
                             }
                         }
                     }
@@ -98,14 +99,18 @@ namespace ObdeRen
                                 Bitmap bmpFore = Arrow_Draw(_eHighLight, colorArrows_Highlight, clrBackground);
                                 Point pt = ArrowCenter(_eHighLight);
                                 g.DrawImage(bmpFore, new PointF(pt.X - (bmpFore.Width / 2), pt.Y - (bmpFore.Height / 2)));
+                                bmpFore.Dispose();
                             }
                         }
 
+                        if (Image != null && Image != _bmpDull) Image.Dispose();
                         Image = bmp;
                     }
                     else
                     {
                         _eHighLight = enuDirections._numDir;
+                        bmp.Dispose();
+                        if (Image != null && Image != _bmpDull) Image.Dispose();
                         Image = bmpDull;
                     }
 
@@ -259,6 +264,7 @@ namespace ObdeRen
                 g.DrawString(str, fnt, new SolidBrush(clrTextColor), new Point((Width - size.Width) / 2, (Height - size.Height) / 2));
             }
 
+            if (Image != null && Image != _bmpDull) Image.Dispose();
             Image = bmp;
 
             tmrEraseStepSize.Enabled = true;
@@ -333,6 +339,7 @@ namespace ObdeRen
                         GraphicsPath _GraphicsPath = new GraphicsPath();
                         _GraphicsPath.AddPolygon(arrHeadPoints);
                         g.FillPath(new SolidBrush(clrForeground), _GraphicsPath);
+                        _GraphicsPath.Dispose();
                     }
 
                     return bmp;
@@ -363,6 +370,7 @@ namespace ObdeRen
                         GraphicsPath _GraphicsPath = new GraphicsPath();
                         _GraphicsPath.AddPolygon(arrHeadPoints);
                         g.FillPath(new SolidBrush(clrForeground), _GraphicsPath);
+                        _GraphicsPath.Dispose();
                     }
 
 
@@ -399,6 +407,7 @@ namespace ObdeRen
                         GraphicsPath _GraphicsPath = new GraphicsPath();
                         _GraphicsPath.AddPolygon(arrHeadPoints);
                         g.FillPath(new SolidBrush(clrForeground), _GraphicsPath);
+                        _GraphicsPath.Dispose();
                     }
 
                     return bmpNorthEast;
@@ -436,6 +445,8 @@ namespace ObdeRen
 
         public void Redraw()
         {
+            if (Image != null && Image != _bmpDull) Image.Dispose();
+            if (_bmpDull != null) _bmpDull.Dispose();
             _bmpDull = null;
             Image = bmpDull;
         }
@@ -454,6 +465,7 @@ namespace ObdeRen
 
         {
             tmrEraseStepSize.Enabled = false;
+            if (Image != null && Image != _bmpDull) Image.Dispose();
             Image = bmpDull;
         }
 
@@ -512,6 +524,7 @@ namespace ObdeRen
         private void PicDirectionButtons_MouseLeave(object sender, EventArgs e)
         {
             _eHighLight = enuDirections._numDir;
+            if (Image != null && Image != _bmpDull) Image.Dispose();
             Image = bmpDull;
         }
 

@@ -77,6 +77,7 @@ namespace ObdeRen
 
         private void drawImage()
         {
+            Bitmap bmpPrevious = this.bmpBack;
             this.bmpBack = new Bitmap(this.Width, this.Height);
             Size szText = TextRenderer.MeasureText(this.Text, this.fnt);
             Bitmap bmpText = szText.Width > 0 && szText.Height > 0 ? new Bitmap(szText.Width, szText.Height) : null;
@@ -90,7 +91,7 @@ namespace ObdeRen
             }
             int intRadius = szText.Height / 2;
             int intMargin = 3;
-            this.recArea_Contents = new Rectangle(szText.Height + intMargin, szText.Height + intMargin, this.Width - (szText.Height + intMargin), this.Height - (szText.Height + intMargin));
+            this.recArea_Contents = new Rectangle(szText.Height + intMargin, szText.Height + intMargin, this.Width - 2 * (szText.Height + intMargin), this.Height - 2 * (szText.Height + intMargin));
             Pen pen = new Pen(this.clrFore, 2f);
             using (Graphics graphics = Graphics.FromImage(this.bmpBack))
             {
@@ -157,7 +158,10 @@ namespace ObdeRen
                     this.recArea_Text = new Rectangle(ptText, bmpText.Size);
                 }
             }
+            pen.Dispose();
+            if (bmpText != null) bmpText.Dispose();
             this.BackgroundImage = this.bmpBack;
+            if (bmpPrevious != null) bmpPrevious.Dispose();
         }
 
         public Rectangle Area_Contents

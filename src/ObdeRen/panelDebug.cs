@@ -44,7 +44,7 @@ namespace ObdeRen {
 
         public int NumLines {
             get { return intNumLines; }
-            set { intNumLines = value; if (scroll) ScrollRefresh(); }
+            set { intNumLines = value; if (!scroll) ScrollRefresh(); }
         }
 
         public bool scroll {

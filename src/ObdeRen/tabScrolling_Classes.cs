@@ -216,7 +216,7 @@ namespace ObdeRen
             if (intNormalized >= Hsb.Maximum) intNormalized = Hsb.Maximum - 1; //This will fail if intNormalized is equal to maximum
             Hsb.LargeChange = ((intNormalized <= Hsb.Maximum) && (intNormalized >= 1) ? intNormalized : Hsb.Maximum - 1);
 
-            pnl.BackColor = Color.Purple; //just used for testing purposes
+            pnl.BackColor = Color.Empty; //the holder shows this control's own colour
             pnl.Height = this.Height - Hsb.Height;
             Hsb.Width = this.Width;
             Hsb.Top = this.Height - Hsb.Height;
@@ -228,7 +228,7 @@ namespace ObdeRen
             }
             else
             {
-                pnl.Left = -(int)((double)(pnl.Width - this.Width) * ((double)Hsb.Value / (double)(Hsb.Maximum - Hsb.LargeChange)));
+                pnl.Left = -(int)((double)(pnl.Width - this.Width) * Math.Min(1.0, (double)Hsb.Value / (double)(Hsb.Maximum - Hsb.LargeChange)));
             }
         }
         public void Scroll(object sender, ScrollEventArgs e)
@@ -483,7 +483,7 @@ namespace ObdeRen
             }
             else
             {
-                pnl.Top = -(int)((double)(pnl.Height - this.Height )* ((double)vsb.Value / (double)(vsb.Maximum - vsb.LargeChange)));
+                pnl.Top = -(int)((double)(pnl.Height - this.Height )* Math.Min(1.0, (double)vsb.Value / (double)(vsb.Maximum - vsb.LargeChange)));
             }
         }
         public void Scroll(object sender, ScrollEventArgs e)

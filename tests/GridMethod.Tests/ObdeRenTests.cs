@@ -114,7 +114,7 @@ namespace GridMethod.Tests
         }
 
         [Fact]
-        public void GraphicalHSlider_SetFromCode_SitsOnTheGraphAtItsValue()
+        public void GraphicalHSlider_SitsOnTheGraphAtItsValue_AndADragPastAnEndGivesThatEnd()
         {
             Bitmap bmpGraph = new Bitmap(100, 50);
             using (Graphics g = Graphics.FromImage(bmpGraph))
@@ -134,6 +134,12 @@ namespace GridMethod.Tests
             Assert.Equal(new Point(80, 10), sld.ptSlider_Screen);
             sld.Value = 20;
             Assert.Equal(new Point(20, 50), sld.ptSlider_Screen);
+
+            Reflect.Call(sld, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 30, 0));
+            Reflect.Call(sld, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 130, 30, 0));
+            Assert.Equal(100, sld.Value);
+            Reflect.Call(sld, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, -10, 30, 0));
+            Assert.Equal(0, sld.Value);
         }
 
         [Fact]
