@@ -95,6 +95,17 @@ namespace GridMethod.Tests
             return new Point(reg.rec.Left + btn.recArea.Left - reg.recVisible.Left + 2, reg.rec.Top + btn.recArea.Top - reg.recVisible.Top + 2);
         }
 
+        // the point where the region shows that button, once clicks on its scroll bar before or after the slider, a page each, have brought it into view, as a user would
+        private static Point AtInView(Dialog dlg, classRegion reg, string strText)
+        {
+            Rectangle recBar = reg.cScrollBarV.recArea;
+            while (Buttons(reg).First(b => b.Text == strText).recArea.Top < reg.recVisible.Top)
+                Click(dlg, new Point(recBar.Left + 2, recBar.Top + 2));
+            while (Buttons(reg).First(b => b.Text == strText).recArea.Bottom > reg.recVisible.Bottom)
+                Click(dlg, new Point(recBar.Left + 2, recBar.Bottom - 2));
+            return At(reg, strText);
+        }
+
         private static Point Centre(classRegion reg)
         {
             return new Point(reg.rec.Left + reg.rec.Width / 2, reg.rec.Top + reg.rec.Height / 2);
@@ -142,9 +153,9 @@ namespace GridMethod.Tests
             using (OpenFileDialog_GUI dlg = Shown(new OpenFileDialog_GUI()))
             {
                 string strSub = Path.Combine(strDir, "sub");
-                Click(dlg, At(dlg.regDirTree, "sub"));
+                Click(dlg, AtInView(dlg, dlg.regDirTree, "sub"));
                 Assert.Equal(strSub, dlg.CurrentDirectory);
-                Click(dlg, At(dlg.regDirTree, Path.GetFileName(strDir)));
+                Click(dlg, AtInView(dlg, dlg.regDirTree, Path.GetFileName(strDir)));
                 Assert.Equal(strDir, dlg.CurrentDirectory);
                 Click(dlg, At(dlg.regContent, "sub"), true);
                 Assert.Equal(strSub, dlg.CurrentDirectory);
